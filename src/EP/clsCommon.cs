@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Data.SqlClient;
 using WindowsUtility;
-using UtilPOP;
 
 namespace EP
 {

@@ -3514,10 +3514,10 @@ namespace EP
 						dlgCreateLic dlgL=new dlgCreateLic();
 						dlgL.Start(this);
 					}
-					catch(Exception e)
+					catch(Exception x)
 					{
 						string sMsg = "\r\n***********************************\r\n";
-						sMsg += e.Message + "\r\n" + e.StackTrace;
+						sMsg += x.Message + "\r\n" + x.StackTrace;
 						logError(sMsg,this);
 					}
 				}
@@ -3529,10 +3529,10 @@ namespace EP
 						dlgInstLic dlgI=new dlgInstLic();
 						dlgI.Start(this);
 					}
-					catch(Exception e)
+					catch(Exception x)
 					{
 						string sMsg = "\r\n***********************************\r\n";
-						sMsg += e.Message + "\r\n" + e.StackTrace;
+						sMsg += x.Message + "\r\n" + x.StackTrace;
 						logError(sMsg,this);
 					}
 				}

@@ -1,0 +1,7 @@
+namespace EP
+{
+	public class TraceList
+	{
+		public void WriteLog(int actionID, string indent) { }
+	}
+}

@@ -1,0 +1,7 @@
+namespace EP
+{
+	public class clsDeltaSchedule
+	{
+		public bool bStart;
+	}
+}

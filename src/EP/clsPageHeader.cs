@@ -1,0 +1,8 @@
+namespace EP
+{
+	public class clsPageHeader
+	{
+		public int pageID;
+		public string sName = "";
+	}
+}

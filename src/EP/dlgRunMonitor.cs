@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace EP
+{
+	public class dlgRunMonitor : Form
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+
+namespace EP
+{
+	public class dlgUnregLics : Form
+	{
+		public int nRet;
+		public void LoadData(ObjectRec[] recs, int count) { }
+	}
+}

@@ -1,0 +1,8 @@
+namespace EP
+{
+	public enum enumLicRegStatus
+	{
+		NotRegistered = 0,
+		ValueOK = 1
+	}
+}

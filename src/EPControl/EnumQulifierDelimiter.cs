@@ -1,0 +1,8 @@
+namespace EPControl
+{
+	public enum EnumQulifierDelimiter
+	{
+		None = 0,
+		SquareBrackets = 1
+	}
+}

@@ -1,0 +1,7 @@
+namespace EPControl
+{
+	public interface IEvent
+	{
+		int ID { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace EPControl
+{
+	public interface IUIResource
+	{
+		IUIText[] GetUITexts();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace EPControl
+{
+	public class NameEventArgs : EventArgs
+	{
+		public bool bCancel;
+		public string sNewName;
+	}
+}

@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+
+namespace EPControl
+{
+	public class clsEventMenuItem : MenuItem
+	{
+		public IPerformer p;
+		public IEvent e;
+	}
+}

@@ -1,0 +1,7 @@
+namespace EPControl
+{
+	public static class clsFileUtil
+	{
+		public static string GetFileExt(string path) { return ""; }
+	}
+}

@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace EPControl
+{
+	public class clsMethodMenuItem : MenuItem
+	{
+		public clsAction objAct;
+	}
+}

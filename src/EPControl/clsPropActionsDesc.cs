@@ -1,0 +1,9 @@
+namespace EPControl
+{
+	public class clsPropActionsDesc : clsPropDesc
+	{
+		public clsPropActionsDesc(string name, object defaultValue) : base(name, defaultValue)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace EPControl
+{
+	public class clsPropPageDesc : clsPropDesc
+	{
+		public clsPropPageDesc(string name, object defaultValue) : base(name, defaultValue)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace EPControl
+{
+	public class clsPropPerformerDesc : clsPropDesc
+	{
+		public clsPropPerformerDesc(string name, object defaultValue) : base(name, defaultValue)
+		{
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace EPControl
+{
+	public class clsUIMenuitem
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace EPControl
+{
+	public static class clsUtil
+	{
+		public static string PopUnderscore(ref string s) { return ""; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace EPControl
+{
+	public enum enumChildCreation
+	{
+		None = 0
+	}
+}

@@ -1,0 +1,9 @@
+namespace EPControl
+{
+	public enum enumSecurityTypes
+	{
+		None = 0,
+		Designer = 1,
+		Viewer = 2
+	}
+}

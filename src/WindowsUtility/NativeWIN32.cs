@@ -1,0 +1,26 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace WindowsUtility
+{
+	/// <summary>
+	/// System-wide hot keys (user32).
+	/// </summary>
+	public class NativeWIN32
+	{
+		[Flags]
+		public enum KeyModifiers
+		{
+			None = 0,
+			Alt = 1,
+			Control = 2,
+			Shift = 4,
+			Windows = 8
+		}
+		[DllImport("user32.dll")]
+		public static extern bool RegisterHotKey(IntPtr hWnd, int id, KeyModifiers fsModifiers, Keys vk);
+		[DllImport("user32.dll")]
+		public static extern bool UnregisterHotKey(IntPtr hWnd, int id);
+	}
+}

@@ -1,0 +1,8 @@
+namespace WindowsUtility
+{
+	public class TaskMgrMonitor
+	{
+		public void Start() { }
+		public void Stop() { }
+	}
+}

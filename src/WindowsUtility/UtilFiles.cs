@@ -1,0 +1,7 @@
+namespace WindowsUtility
+{
+	public static class UtilFiles
+	{
+		public static void RemoveReadOnly(string folder) { }
+	}
+}

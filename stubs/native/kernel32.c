@@ -1,0 +1,1 @@
+/* Stand-in for Windows' kernel32.dll: only the entry points EP calls. */

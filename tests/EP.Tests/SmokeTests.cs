@@ -1,0 +1,9 @@
+using Xunit;
+namespace EP.Tests
+{
+	public class SmokeTests
+	{
+		[Fact]
+		public void Builds() { Assert.NotNull(typeof(EP.clsApp)); }
+	}
+}
