@@ -1,0 +1,29 @@
+using System.IO;
+using System.Windows.Forms;
+using EPControl;
+using Xunit;
+
+namespace EP.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void StartShowsHomePageAtItsBounds()
+		{
+			string file = TestApp.NewApp(
+				"INSERT INTO pages VALUES (1, 1, 'Home', 40, 50, 320, 240, 0)",
+				"INSERT INTO props VALUES (1, 0, 6, 'Welcome')",
+				"UPDATE projects SET homepage=1 WHERE ID=1");
+			TestApp.Run(() =>
+			{
+				Assert.True(TestApp.Start(file));
+				TestApp.Pump(300);
+				EPForm page = TestApp.Main.objPageRing.GetCurPage();
+				Assert.NotNull(page);
+				Assert.True(page.Visible);
+				Assert.Equal("Welcome", page.Text);
+				Assert.Equal(new System.Drawing.Size(320, 240), page.ClientSize);
+			});
+		}
+	}
+}
