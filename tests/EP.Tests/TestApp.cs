@@ -22,7 +22,7 @@ namespace EP.Tests
 		/// <summary>Answers a dialog: a result closes it, None leaves it open.</summary>
 		public static Func<Form, string, DialogResult> Answer = (f, s) => DialogResult.OK;
 		private static System.Windows.Forms.Timer timer;
-		private static HashSet<Form> handled = new HashSet<Form>();
+		private static Dictionary<Form, DateTime> handled = new Dictionary<Form, DateTime>();
 
 		public static string Folder
 		{
@@ -90,14 +90,15 @@ namespace EP.Tests
 		{
 			foreach (Form f in new List<Form>(Application.OpenForms.Count > 0 ? toList() : new List<Form>()))
 			{
-				if (!f.Modal || handled.Contains(f) || !f.Visible)
+				// A dialog still open half a second after its answer (it refused it) is asked again.
+				if (!f.Modal || !f.Visible || (handled.ContainsKey(f) && handled[f] > DateTime.Now))
 					continue;
 				FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				string text = fi != null ? (string)fi.GetValue(f) : f.Text;
 				DialogResult r = Answer(f, text);
 				if (r != DialogResult.None)
 				{
-					handled.Add(f);
+					handled[f] = DateTime.Now.AddMilliseconds(500);
 					Seen.Add(text);
 					f.DialogResult = r;
 				}
