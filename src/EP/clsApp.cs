@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using EPControl;
 
 namespace EP
@@ -180,9 +181,17 @@ namespace EP
 			if (frmMain.objMainForm != null)
 				frmMain.objMainForm.BackColor = s.Length > 0 ? ColorTranslator.FromHtml(s) : Color.CadetBlue;
 		}
+		/// <summary>
+		/// The end event runs at once. The start event runs from the message loop, once the start
+		/// has finished, so its tasks can open pages.
+		/// </summary>
 		public void FireStartEnd(bool starting)
 		{
-			events[starting ? 0 : 1].Fire(this);
+			frmMain frm = frmMain.objMainForm;
+			if (starting && frm != null && frm.IsHandleCreated)
+				frm.BeginInvoke(new MethodInvoker(delegate { events[0].Fire(this); }));
+			else
+				events[starting ? 0 : 1].Fire(this);
 		}
 		/// <summary>
 		/// With the debug trace property, opens &lt;application folder&gt;/&lt;name&gt;_trace.txt.

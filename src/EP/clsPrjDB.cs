@@ -44,7 +44,7 @@ namespace EP
 			}
 			catch (Exception e)
 			{
-				err = file + ": " + e.Message;
+				err = frmMain.objUIText.GetText(clsUIep.objMainMsg, (ushort)3) + file + ". " + e.Message;
 				if (db != null)
 					db.Close();
 				db = null;
@@ -94,6 +94,9 @@ namespace EP
 		{
 			get { return objPrj == null ? 0 : objPrj.nHomePageID; }
 		}
+		/// <summary>
+		/// The page being loaded, while LoadPage builds it.
+		/// </summary>
 		public EPForm LastLoadedPage
 		{
 			get { return lastLoaded; }
@@ -215,15 +218,16 @@ namespace EP
 			if (frm != null)
 			{
 				clsAppGlobals.pageLoadBuffer.Put(frm);
+				lastLoaded = frm;
 				try
 				{
 					LoadPageEventHandlers(frm);
 					frmMain.objMainForm.setupPage(frm, -1);
-					lastLoaded = frm;
 				}
 				finally
 				{
 					clsAppGlobals.pageLoadBuffer.Remove(pageID);
+					lastLoaded = null;
 				}
 			}
 			return frm;

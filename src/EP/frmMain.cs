@@ -2297,7 +2297,7 @@ namespace EP
 			// Cuts the path after the last '\\' or ':' so only the folder is left.
 			for(int i=szFile.Length-1;i>0;i--)
 			{
-				if((szFile[i]=='\\') || (szFile[i]==':'))
+				if((szFile[i]=='\\') || (szFile[i]==':') || (szFile[i]==Path.DirectorySeparatorChar))
 				{
 					szFile=szFile.Substring(0,i+1);
 					break;
@@ -2407,7 +2407,7 @@ namespace EP
 
 			if(sFileN!=null && sFileN.Length>0)
 			{
-				bOk=WinUtil.FileExists(sFileN);
+				bOk=true;//a missing file is created from the template below
 				if(bRestart)
 					bFirstTryMethod=0;
 			}
@@ -2985,7 +2985,7 @@ namespace EP
 			string sUIfile=Application.ExecutablePath;
 			for(int i=sUIfile.Length-1;i>0;i--)
 			{
-				if((sUIfile[i]=='\\') || (sUIfile[i]==':'))
+				if((sUIfile[i]=='\\') || (sUIfile[i]==':') || (sUIfile[i]==Path.DirectorySeparatorChar))
 				{
 					sUIfile=sUIfile.Substring(0,i+1);
 					break;

@@ -261,11 +261,14 @@ namespace EPControl
 			clsAppGlobals.CurrentObject = this;
 		}
 		/// <summary>
-		/// Fires the load event once the page is shown at run time.
+		/// At run time a page is loaded off-screen: this fires its load event and then moves it
+		/// to its stored place.
 		/// </summary>
 		public void StartOnShow()
 		{
 			events[0].Fire(this);
+			if (!IsDisposed)
+				Location = new Point(nLeft, nTop);
 		}
 		/// <summary>
 		/// Places a performer at its stored bounds.

@@ -25,5 +25,26 @@ namespace EP.Tests
 				Assert.Equal(new System.Drawing.Size(320, 240), page.ClientSize);
 			});
 		}
+	
+		[Fact]
+		public void MissingFileIsCreatedFromTemplate()
+		{
+			string file = Path.Combine(Path.GetDirectoryName(TestApp.NewApp()), "new.ezp");
+			// with no page to show EP waits on message 18 and is ended
+			Assert.False(TestApp.RunExe(file, 8000));
+			Assert.Equal("1.2", TestApp.Scalar(file, "SELECT value FROM info WHERE name='version'"));
+		}
+
+		[Fact]
+		public void FileThatIsNoApplicationGivesTheOpenErrorAndNoStart()
+		{
+			string file = TestApp.NewApp();
+			File.WriteAllText(file, "not an application");
+			TestApp.Run(() =>
+			{
+				Assert.False(TestApp.Start(file));
+				Assert.StartsWith(clsUIep.objMainMsg.GetDefault(3) + file, TestApp.Seen[0]);
+			});
+		}
 	}
 }

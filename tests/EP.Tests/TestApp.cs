@@ -136,6 +136,24 @@ namespace EP.Tests
 			EPApp app = new EPApp("");
 			return app.Start();
 		}
+		/// <summary>
+		/// Runs EP.exe from the program folder as a user does (for what needs the program folder:
+		/// in the test host Application.ExecutablePath is the host's). True when it ended by
+		/// itself within the time; else it is ended.
+		/// </summary>
+		public static bool RunExe(string args, int ms)
+		{
+			var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "EP.exe") + "\" " + args);
+			psi.UseShellExecute = false;
+			using (var p = System.Diagnostics.Process.Start(psi))
+			{
+				if (p.WaitForExit(ms))
+					return true;
+				p.Kill();
+				p.WaitForExit();
+				return false;
+			}
+		}
 		public static frmMain Main
 		{
 			get { return frmMain.objMainForm; }
