@@ -570,8 +570,35 @@ namespace EP
 		{
 			return clsADODB.Query(db, "SELECT ID, name, servertype, cnnstr, userpass, dbpass, slot, slotcnnstr, slotuserpass, slotdbpass FROM connections WHERE ID=@p0 ORDER BY slot", connectionID);
 		}
+		/// <summary>
+		/// Replaces the connection's rows: slot 0 with the [AllowTop]= and [AllowNameSep]= prefixes
+		/// that ReadConnectionString reads, then one row per further slot; passwords encrypted.
+		/// </summary>
 		public void SaveConnectionStrings(EPConnectionString cnn)
 		{
+			string sep;
+			if (cnn.Delimeter == EnumQulifierDelimiter.None)
+				sep = "0";
+			else if (cnn.Delimeter == EnumQulifierDelimiter.SquareBrackets)
+				sep = "1";
+			else
+				sep = cnn.Delimeter.ToString() + "|";
+			string s = "[AllowTop]=" + (cnn.AllowTop ? "1" : "0") + "[AllowNameSep]=" + sep + cnn.GetString(0);
+			clsADODB.Execute(db, "DELETE FROM connections WHERE ID=@p0", cnn.ConnectionID);
+			clsADODB.Execute(db, "INSERT INTO connections (ID, name, servertype, cnnstr, userpass, dbpass, slot) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, 0)",
+				cnn.ConnectionID, cnn.Name, (int)cnn.ServerType, s, encrypt(cnn.GetUserPass(0)), encrypt(cnn.GetDBPass(0)));
+			foreach (int n in cnn.Slots)
+			{
+				if (n > 0)
+					clsADODB.Execute(db, "INSERT INTO connections (ID, name, servertype, slot, slotcnnstr, slotuserpass, slotdbpass) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
+						cnn.ConnectionID, cnn.Name, (int)cnn.ServerType, n, cnn.GetString(n), encrypt(cnn.GetUserPass(n)), encrypt(cnn.GetDBPass(n)));
+			}
+		}
+		private static string encrypt(string s)
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length * 4 + 64);
+			WinUtil.EncryptString("<ENCRYPTION_KEY>", s, sb);
+			return sb.ToString();
 		}
 		#endregion
 	}
