@@ -596,7 +596,7 @@ namespace EP
 		}
 		private static string encrypt(string s)
 		{
-			System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length * 4 + 64);
+			System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length * 6 + 1);
 			WinUtil.EncryptString("<ENCRYPTION_KEY>", s, sb);
 			return sb.ToString();
 		}
