@@ -45,7 +45,7 @@ namespace EP
 			MaximizeBox = false;
 			MinimizeBox = false;
 			ShowInTaskbar = false;
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			ClientSize = new System.Drawing.Size(520, 230);
 			lstConnections.SetBounds(10, 10, 160, 180);
 			lstConnections.SelectedIndexChanged += (s, e) =>
