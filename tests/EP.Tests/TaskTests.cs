@@ -213,5 +213,54 @@ namespace EP.Tests
 			Assert.False(TestApp.RunExe(file, 8000));
 			Assert.Equal("B2", TestApp.Scalar(file + "_actLog.mdb", "SELECT performer FROM actlog WHERE action='set10'"));
 		}
+	
+		[Theory]
+		[InlineData("10", ">", "9", true)]
+		[InlineData("10", "<", "9", false)]
+		[InlineData("abc", "<", "abd", true)]
+		[InlineData("True", "=", "true", true)]
+		[InlineData("5", "<>", "5.0", false)]
+		[InlineData("5", ">=", "5", true)]
+		[InlineData("x", "<=", "w", false)]
+		public void ConditionsCompareNumbersAsNumbersElseText(object left, string op, string right, bool expected)
+		{
+			object v = left.Equals("True") ? (object)true : left;
+			Assert.Equal(expected, new BoolValue(new clsProperty(v), op, right).Result());
+		}
+
+		[Fact]
+		public void ActionWithPropertyOfPageNotLoadedIsSkipped()
+		{
+			// B2.text = page 2's C1 text: page 2 is not open, so the action does not run
+			string file = TestApp.NewApp(ClickTask(SetProp(10, 1, 0, 0, 1, 2, 6, 2, "", 2, 1, 6)));
+			TestApp.Run(() =>
+			{
+				Assert.True(TestApp.Start(file));
+				Click((Control)Home.FindComponentByID(1));
+				Assert.Equal("x", Text(Home, 2));
+				Assert.Null(TestApp.Main.objPageRing.FindPageByID(2));
+			});
+		}
+
+		[Fact]
+		public void RingKeepsOrderAndClosesTheOldestWhenFull()
+		{
+			clsPageRing ring = new clsPageRing(2);
+			EPForm[] p = new EPForm[3];
+			for (int i = 0; i < 3; i++)
+			{
+				p[i] = new EPForm();
+				p[i].SetIdentity(i + 1, "P" + i, 0);
+				ring.AddPage(p[i]);
+			}
+			Assert.True(p[0].IsDisposed);
+			Assert.Same(p[1], ring.getPageByIndex(ring.getStartIndex()));
+			Assert.Same(p[2], ring.getPageByIndex(ring.getNextIndex(0)));
+			Assert.Equal(-1, ring.getNextIndex(1));
+			Assert.Same(p[2], ring.GetCurPage());
+			Assert.True(ring.RemovePage(p[2]));
+			Assert.Same(p[1], ring.GetCurPage());
+			Assert.False(ring.RemovePage(p[2]));
+		}
 	}
 }
