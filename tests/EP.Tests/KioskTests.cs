@@ -53,10 +53,6 @@ namespace EP.Tests
 			((Button)((dlgAskKiskExit)f).AcceptButton).PerformClick();
 			return DialogResult.None;
 		}
-		private static object field(string name)
-		{
-			return typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TestApp.Main);
-		}
 
 		[Fact]
 		public void KioskAppStartsInKioskMode()
@@ -67,7 +63,8 @@ namespace EP.Tests
 				Assert.True(TestApp.Start(file));
 				TestApp.Pump(300);
 				Assert.True(clsAppGlobals.bKiosk);
-				Assert.True(((Timer)field("tmKiosk")).Enabled);
+				FieldInfo tmKiosk = typeof(frmMain).GetField("tmKiosk", BindingFlags.NonPublic | BindingFlags.Instance);
+				Assert.True(((Timer)tmKiosk.GetValue(TestApp.Main)).Enabled);
 				WinUtil.Exitkiosk();
 			});
 		}
@@ -118,7 +115,7 @@ namespace EP.Tests
 		}
 
 		[Fact]
-		public void ScreenSaverHidesAndBringsBackPages()
+		public void ScreenSaverTurnsScreenBlackAndBringsBackPages()
 		{
 			string file = newApp();
 			TestApp.Run(() =>
