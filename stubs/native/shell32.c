@@ -52,14 +52,14 @@ int ShellExecute(void *hwnd, const char *op, const char *file, const char *param
 {
 	char *argv[64];
 	char *path = unixpath(file), *wd = unixpath(dir), *full;
-	size_t len = strlen(path);
+	size_t len;
 	int i, first, n = 0, fd[2], err = 0;
 	struct stat st;
 	pid_t pid;
 
 	if (path[0] != '/' && wd[0])
 	{
-		full = malloc(strlen(wd) + len + 2);
+		full = malloc(strlen(wd) + strlen(path) + 2);
 		strcpy(full, wd);
 		strcat(full, "/");
 		strcat(full, path);
@@ -72,7 +72,11 @@ int ShellExecute(void *hwnd, const char *op, const char *file, const char *param
 		free(wd);
 		return 2;
 	}
-	if (len > 4 && strcasecmp(path + strlen(path) - 4, ".exe") == 0)
+	full = realpath(path, NULL);
+	free(path);
+	path = full;
+	len = strlen(path);
+	if (len > 4 && strcasecmp(path + len - 4, ".exe") == 0)
 		argv[n++] = "mono";
 	argv[n++] = path;
 	first = n;
@@ -84,10 +88,7 @@ int ShellExecute(void *hwnd, const char *op, const char *file, const char *param
 		free(wd);
 		wd = strdup(path);
 		slash = strrchr(wd, '/');
-		if (slash == NULL)
-			strcpy(wd, ".");
-		else
-			*(slash == wd ? slash + 1 : slash) = 0;
+		*(slash == wd ? slash + 1 : slash) = 0;
 	}
 	pid = pipe2(fd, O_CLOEXEC) == 0 ? fork() : -2;
 	if (pid == 0)
