@@ -1,8 +1,37 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace EP
 {
+	/// <summary>
+	/// Asks whether to apply a received update now: Yes restarts the program through update.exe.
+	/// </summary>
 	public class dlgAskApplyDelta : Form
 	{
+		public dlgAskApplyDelta()
+		{
+			Text = "Update received";
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			StartPosition = FormStartPosition.CenterScreen;
+			MinimizeBox = false;
+			MaximizeBox = false;
+			ShowInTaskbar = false;
+			TopMost = true;
+			ClientSize = new Size(360, 110);
+			Label lbl = new Label();
+			lbl.Text = "An update of this application has been received. Apply it now? The program restarts.";
+			lbl.SetBounds(12, 12, 336, 48);
+			Button btYes = new Button();
+			btYes.Text = "&Yes";
+			btYes.DialogResult = DialogResult.Yes;
+			btYes.SetBounds(180, 72, 80, 26);
+			Button btNo = new Button();
+			btNo.Text = "&No";
+			btNo.DialogResult = DialogResult.No;
+			btNo.SetBounds(268, 72, 80, 26);
+			Controls.AddRange(new Control[] { lbl, btYes, btNo });
+			AcceptButton = btYes;
+			CancelButton = btNo;
+		}
 	}
 }

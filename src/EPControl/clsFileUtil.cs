@@ -2,6 +2,15 @@ namespace EPControl
 {
 	public static class clsFileUtil
 	{
-		public static string GetFileExt(string path) { return ""; }
+		/// <summary>
+		/// The extension of the file name, without the dot, in lower case; "" when it has none.
+		/// </summary>
+		public static string GetFileExt(string path)
+		{
+			int i = path.LastIndexOf('.');
+			if (i < 0 || i < path.LastIndexOfAny(new char[] { '\\', '/' }))
+				return "";
+			return path.Substring(i + 1).ToLower();
+		}
 	}
 }

@@ -1,1 +1,60 @@
-class Program { static int Main(string[] args) { return 0; } }
+// Stand-in for update.exe, the product's update helper: EP starts it with /U<handle>_<exit
+// code>_<Y|N>_"<application file>" and ends. It waits until no other process runs EP.exe, then
+// starts EP.exe (beside itself, through mono) with the same /U argument, and ends.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+class Program
+{
+	static int Main(string[] args)
+	{
+		string sCmd = "";
+		foreach (string a in args)
+		{
+			if (a.StartsWith("/U"))
+				sCmd = a.Replace("\"", "");
+		}
+		if (sCmd.Length == 0)
+		{
+			Console.Error.WriteLine("usage: update.exe /U<handle>_<exit code>_<Y|N>_\"<file>\"");
+			return 1;
+		}
+		while (epRunning())
+			Thread.Sleep(500);
+		string ep = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EP.exe");
+		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + ep + "\" \"" + sCmd + "\"");
+		psi.UseShellExecute = false;
+		Process.Start(psi);
+		return 0;
+	}
+	/// <summary>
+	/// Whether another process runs EP.exe (a word of its command line names it).
+	/// </summary>
+	static bool epRunning()
+	{
+		int self = Process.GetCurrentProcess().Id;
+		foreach (string d in Directory.GetDirectories("/proc"))
+		{
+			int pid;
+			if (!int.TryParse(Path.GetFileName(d), out pid) || pid == self)
+				continue;
+			try
+			{
+				foreach (string w in File.ReadAllText(Path.Combine(d, "cmdline")).Split('\0'))
+				{
+					if (string.Equals(Path.GetFileName(w.Replace('\\', '/')), "EP.exe", StringComparison.OrdinalIgnoreCase))
+						return true;
+				}
+			}
+			catch (IOException)
+			{
+			}
+			catch (UnauthorizedAccessException)
+			{
+			}
+		}
+		return false;
+	}
+}
