@@ -1,6 +1,6 @@
 // Stand-in for update.exe, the product's update helper: EP starts it with /U<handle>_<exit
-// code>_<Y|N>_"<application file>" and ends. It waits until no other process runs EP.exe, then
-// starts EP.exe (beside itself, through mono) with the same /U argument, and ends.
+// code>_<Y|N>_"<application file>" and ends. It waits until no other process runs this EP.exe
+// (the one beside it), then starts it through mono with the same /U argument, and ends.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -21,18 +21,19 @@ class Program
 			Console.Error.WriteLine("usage: update.exe /U<handle>_<exit code>_<Y|N>_\"<file>\"");
 			return 1;
 		}
-		while (epRunning())
+		string ep = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EP.exe"));
+		while (epRunning(ep))
 			Thread.Sleep(500);
-		string ep = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EP.exe");
 		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + ep + "\" \"" + sCmd + "\"");
 		psi.UseShellExecute = false;
 		Process.Start(psi);
 		return 0;
 	}
 	/// <summary>
-	/// Whether another process runs EP.exe (a word of its command line names it).
+	/// Whether another process runs the EP.exe given: a word of its command line names it (by
+	/// its full path, or by a relative one, which is taken as this one).
 	/// </summary>
-	static bool epRunning()
+	static bool epRunning(string ep)
 	{
 		int self = Process.GetCurrentProcess().Id;
 		foreach (string d in Directory.GetDirectories("/proc"))
@@ -44,7 +45,9 @@ class Program
 			{
 				foreach (string w in File.ReadAllText(Path.Combine(d, "cmdline")).Split('\0'))
 				{
-					if (string.Equals(Path.GetFileName(w.Replace('\\', '/')), "EP.exe", StringComparison.OrdinalIgnoreCase))
+					string f = w.Replace('\\', '/');
+					if (string.Equals(Path.GetFileName(f), "EP.exe", StringComparison.OrdinalIgnoreCase)
+						&& (!Path.IsPathRooted(f) || Path.GetFullPath(f) == ep))
 						return true;
 				}
 			}
