@@ -59,6 +59,7 @@ namespace EP.Tests
 			Assert.Contains(Application.ExecutablePath, (string)Registry.ClassesRoot.OpenSubKey(@"Limnor\shell\open\Command").GetValue(""));
 			Assert.Equal(Application.StartupPath, Registry.CurrentUser.OpenSubKey(@"Software\EP").GetValue("Path"));
 			Assert.NotNull(Registry.CurrentUser.OpenSubKey(@"Software\EP\Release").GetValue("HideNotes"));
+			Directory.Delete(Path.Combine(Application.StartupPath, "ShellNew"), true);
 		}
 
 		[Fact]
@@ -82,6 +83,7 @@ namespace EP.Tests
 				Assert.True(File.Exists(Path.Combine(dest, "pic.png")));
 				Assert.StartsWith("Installed:", TestApp.Seen[0]);
 				Assert.Contains("Folder not found", TestApp.Seen[1]);
+				Directory.Delete(Path.Combine(Application.StartupPath, "ShellNew"), true);
 			}
 			finally
 			{
