@@ -16,7 +16,7 @@ namespace EP
 	public class clsDeltaReceiver
 	{
 		public static bool Debug;
-		public const string SysFolder = "sys";
+		private const string SysFolder = "sys";
 		public clsDeltaSchedule Schedule = new clsDeltaSchedule();
 		private string sFolder;
 		public clsDeltaReceiver()
@@ -25,7 +25,7 @@ namespace EP
 			sFolder = reg.GetRegValueString("Folder");
 			Schedule.bStart = reg.GetRegValueBool("Start");
 		}
-		public static string ReceiveFolder
+		private static string ReceiveFolder
 		{
 			get { return Path.Combine(clsAppGlobals.sAppFolder, "Received"); }
 		}
