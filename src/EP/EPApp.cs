@@ -10,13 +10,24 @@ namespace EP
 	public class EPApp : ApplicationContext
 	{
 		private string sSplash;
-		public EPApp(string splashFile)
+		private string sUpdateFile;
+		public EPApp(string splashFile) : this(splashFile, "")
+		{
+		}
+		/// <summary>
+		/// updateFile: the list of system files (Main's /u) to copy before the application opens.
+		/// </summary>
+		public EPApp(string splashFile, string updateFile)
 		{
 			sSplash = splashFile;
+			sUpdateFile = updateFile;
 		}
 		public bool Start()
 		{
 			frmSplash splash = new frmSplash(sSplash);
+			splash.sUpdateFile = sUpdateFile;
+			if (sUpdateFile.Length > 0)
+				clsDeltaReceiver.CopySysFiles(sUpdateFile);
 			splash.Show();
 			Application.DoEvents();
 			frmMain.objWin = new WinUtil();

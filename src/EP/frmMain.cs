@@ -3186,7 +3186,7 @@ namespace EP
 				{
 					sSplash=WinUtil.MakePath( Application.StartupPath) + "ep.jpg";
 				}
-				EPApp epapp=new EPApp(sSplash);
+				EPApp epapp=new EPApp(sSplash, sUpdatefile);
                 clsAppGlobals.OnException = new NotifyInfo(frmMain.LogError);
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(currentDomain_UnhandledException);
 				clsAppGlobals.objMainMsg=clsUIep.objMainMsg;
