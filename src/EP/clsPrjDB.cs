@@ -520,44 +520,124 @@ namespace EP
 		}
 		public bool IsOriginalApp()
 		{
-			return false;
+			return clsProperty.ToString(clsADODB.Scalar(db, "SELECT value FROM info WHERE name='original'")) == "1";
 		}
 		public void RemoveOriginalAppFlag()
 		{
+			clsADODB.Execute(db, "DELETE FROM info WHERE name='original'");
 		}
+		/// <summary>
+		/// Marks a file made here as an original application. It writes no licence.
+		/// </summary>
 		internal void CreateBasePrj(WinUtil w)
 		{
+			clsADODB.Execute(db, "INSERT OR REPLACE INTO info (name, value) VALUES ('original', '1')");
 		}
 		internal void CreateBasePrj0(WinUtil w)
 		{
+			CreateBasePrj(w);
 		}
+		/// <summary>
+		/// The licence code the file carries (info row 'licence'); absent: 0, not licensed.
+		/// </summary>
 		public int ActionCount()
 		{
+			int n;
+			if (int.TryParse(clsProperty.ToString(clsADODB.Scalar(db, "SELECT value FROM info WHERE name='licence'")), out n))
+				return n;
 			return 0;
 		}
+		/// <summary>
+		/// The licence records: application data rows with an ID up to 100 (client settings use
+		/// higher IDs). None: null.
+		/// </summary>
 		public ObjectRec[] GetObjectRecs()
 		{
-			return null;
+			List<ObjectRec> recs = new List<ObjectRec>();
+			clsRec rs = clsADODB.Query(db, "SELECT ID, owner, app, data FROM appdata WHERE ID<=100 ORDER BY ID");
+			while (rs.dr.Read())
+			{
+				recs.Add(new ObjectRec(clsADODB.safeRecInt32(rs.dr, 0), clsADODB.safeRecInt32(rs.dr, 1), clsADODB.safeRecInt32(rs.dr, 2), clsADODB.safeRecString(rs.dr, 3)));
+			}
+			rs.Close();
+			return recs.Count > 0 ? recs.ToArray() : null;
 		}
 		public void SetAppData2(string data, int ownerID, int appID)
 		{
+			clsADODB.Execute(db, "UPDATE appdata SET data=@p0 WHERE owner=@p1 AND app=@p2 AND ID<=100", data, ownerID, appID);
 		}
 		#endregion
 		#region users
+		/// <summary>
+		/// Shows the log-on dialog; the user, or null when it is cancelled.
+		/// </summary>
 		public clsUser login(string prompt, Form owner)
 		{
-			return null;
+			dlgLogin dlg = new dlgLogin(this, prompt);
+			clsUser user = null;
+			if (clsAppGlobals.ShowModule(dlg, owner) == DialogResult.OK)
+				user = dlg.objUser;
+			dlg.Dispose();
+			return user;
 		}
-		public clsUser ReadUser(int accID, bool b)
+		/// <summary>
+		/// The users row with its project rights; with bGroup the rights of the row its groupid
+		/// names are added. Null when there is no such row.
+		/// </summary>
+		public clsUser ReadUser(int accID, bool bGroup)
 		{
-			return null;
+			clsUser user = null;
+			clsRec rs = clsADODB.Query(db, "SELECT ID, name, groupid, rights FROM users WHERE ID=@p0", accID);
+			if (rs.dr.Read())
+			{
+				user = new clsUser();
+				user.AccID = clsADODB.safeRecInt32(rs.dr, 0);
+				user.AccName = clsADODB.safeRecString(rs.dr, 1);
+				user.GroupID = clsADODB.safeRecInt32(rs.dr, 2);
+				user.permissions.AccRights = clsADODB.safeRecInt32(rs.dr, 3);
+			}
+			rs.Close();
+			if (user == null)
+				return null;
+			int groupID = bGroup ? user.GroupID : 0;
+			if (groupID != 0)
+				user.permissions.AccRights |= Convert.ToInt32(clsADODB.Scalar(db, "SELECT rights FROM users WHERE ID=@p0", groupID) ?? 0);
+			List<clsPrjPermission> prjs = new List<clsPrjPermission>();
+			rs = clsADODB.Query(db, "SELECT project, rights FROM userprj WHERE user=@p0 OR user=@p1", accID, groupID == 0 ? accID : groupID);
+			while (rs.dr.Read())
+			{
+				clsPrjPermission p = new clsPrjPermission();
+				p.prjID = clsADODB.safeRecInt32(rs.dr, 0);
+				p.permissions.AccRights = clsADODB.safeRecInt32(rs.dr, 1);
+				prjs.Add(p);
+			}
+			rs.Close();
+			user.prjPermissions = prjs.ToArray();
+			return user;
 		}
+		/// <summary>
+		/// Whether the user or its group has the Admin right, which covers all projects.
+		/// </summary>
 		public bool coverAllPrjs(int accID, int groupID)
 		{
-			return false;
+			object v = clsADODB.Scalar(db, "SELECT COUNT(*) FROM users WHERE (ID=@p0 OR ID=@p1) AND (rights & 1)<>0", accID, groupID);
+			return Convert.ToInt32(v) > 0;
 		}
+		/// <summary>
+		/// Whether prjID lies below parentPrjID through projects.parent.
+		/// </summary>
 		public bool IsChild(int parentPrjID, int prjID)
 		{
+			int id = prjID;
+			for (int n = 0; n < 100; n++)
+			{
+				object v = clsADODB.Scalar(db, "SELECT parent FROM projects WHERE ID=@p0", id);
+				id = v == null ? 0 : Convert.ToInt32(v);
+				if (id == 0 || id == prjID)
+					return false;
+				if (id == parentPrjID)
+					return true;
+			}
 			return false;
 		}
 		#endregion

@@ -1,10 +1,46 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace EP
 {
+	/// <summary>
+	/// Lists the licence records left after the licence library's check; OK goes on.
+	/// </summary>
 	public class dlgLic3 : Form
 	{
-		public int nRet;
-		public void LoadData(ObjectRec[] recs, int count) { }
+		private ListBox lst;
+
+		public dlgLic3()
+		{
+			Text = "Licence records";
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			StartPosition = FormStartPosition.CenterScreen;
+			MinimizeBox = false;
+			MaximizeBox = false;
+			ShowInTaskbar = false;
+			ClientSize = new Size(360, 220);
+			Label lbl = new Label();
+			lbl.Text = "These licence records could not be confirmed:";
+			lbl.SetBounds(10, 8, 340, 20);
+			lst = new ListBox();
+			lst.SetBounds(10, 30, 340, 145);
+			Button btOK = new Button();
+			btOK.Text = "OK";
+			btOK.DialogResult = DialogResult.OK;
+			btOK.SetBounds(190, 185, 75, 25);
+			Button btCancel = new Button();
+			btCancel.Text = "Cancel";
+			btCancel.DialogResult = DialogResult.Cancel;
+			btCancel.SetBounds(275, 185, 75, 25);
+			Controls.AddRange(new Control[] { lbl, lst, btOK, btCancel });
+			AcceptButton = btOK;
+			CancelButton = btCancel;
+		}
+		public void LoadData(ObjectRec[] recs, int count)
+		{
+			lst.Items.Clear();
+			for (int i = 0; i < count; i++)
+				lst.Items.Add("Record " + recs[i].ID + ": owner " + recs[i].OwnerID + ", application " + recs[i].AppID + ", " + recs[i].RegStatus);
+		}
 	}
 }

@@ -1,9 +1,85 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
+	/// <summary>
+	/// Changes the logged-on user's password in the application file: the old one, then the new
+	/// one twice. A wrong old one or two new ones that differ keep the dialog open.
+	/// </summary>
 	public class frmChangePass : Form
 	{
-		public void Start(Form owner) { }
+		public TextBox txtOld, txtNew, txtNew2;
+		private string sUser = "";
+
+		public frmChangePass()
+		{
+			Text = "Change password";
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			StartPosition = FormStartPosition.CenterScreen;
+			MinimizeBox = false;
+			MaximizeBox = false;
+			ShowInTaskbar = false;
+			ClientSize = new Size(300, 130);
+			txtOld = addField("Old password", 10);
+			txtNew = addField("New password", 38);
+			txtNew2 = addField("Confirm", 66);
+			Button btOK = new Button();
+			btOK.Text = "OK";
+			btOK.DialogResult = DialogResult.OK;
+			btOK.SetBounds(130, 97, 75, 25);
+			Button btCancel = new Button();
+			btCancel.Text = "Cancel";
+			btCancel.DialogResult = DialogResult.Cancel;
+			btCancel.SetBounds(215, 97, 75, 25);
+			Controls.AddRange(new Control[] { btOK, btCancel });
+			AcceptButton = btOK;
+			CancelButton = btCancel;
+		}
+		private TextBox addField(string caption, int y)
+		{
+			Label lbl = new Label();
+			lbl.Text = caption;
+			lbl.SetBounds(10, y + 2, 90, 20);
+			TextBox txt = new TextBox();
+			txt.PasswordChar = '*';
+			txt.SetBounds(100, y, 190, 20);
+			Controls.Add(lbl);
+			Controls.Add(txt);
+			return txt;
+		}
+		public void Start(Form owner)
+		{
+			sUser = frmMain.objMainForm.LoggedinUsername();
+			if (sUser.Length == 0)
+				clsAppGlobals.MsgBox(owner, "No user is logged on.", Text);
+			else
+				clsAppGlobals.ShowModule(this, owner);
+			Dispose();
+		}
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			if (DialogResult != DialogResult.OK)
+				return;
+			clsPrjDB prj = frmMain.objMainForm.objPrj;
+			int nAccID = Convert.ToInt32(clsADODB.Scalar(prj.db, "SELECT ID FROM users WHERE name=@p0 AND IFNULL(password, '')=@p1", sUser, txtOld.Text) ?? 0);
+			if (nAccID == 0)
+			{
+				clsAppGlobals.MsgBox(this, "The old password is wrong.", Text);
+				e.Cancel = true;
+			}
+			else if (txtNew.Text != txtNew2.Text)
+			{
+				clsAppGlobals.MsgBox(this, "The new passwords differ.", Text);
+				e.Cancel = true;
+			}
+			else
+			{
+				clsADODB.Execute(prj.db, "UPDATE users SET password=@p0 WHERE ID=@p1", txtNew.Text, nAccID);
+			}
+		}
 	}
 }

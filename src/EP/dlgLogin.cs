@@ -1,0 +1,82 @@
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using EPControl;
+
+namespace EP
+{
+	/// <summary>
+	/// The log-on dialog: name and password. OK with an empty name or a wrong password shows a
+	/// message and keeps the dialog open; a right one leaves the user in objUser.
+	/// </summary>
+	public class dlgLogin : Form
+	{
+		public TextBox txtName, txtPassword;
+		public clsUser objUser;
+		private clsPrjDB objPrj;
+
+		public dlgLogin(clsPrjDB prj, string prompt)
+		{
+			objPrj = prj;
+			Text = "Log on";
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			StartPosition = FormStartPosition.CenterScreen;
+			MinimizeBox = false;
+			MaximizeBox = false;
+			ShowInTaskbar = false;
+			ClientSize = new Size(300, 140);
+			Label lblPrompt = new Label();
+			lblPrompt.Text = prompt;
+			lblPrompt.SetBounds(10, 8, 280, 30);
+			Label lblName = new Label();
+			lblName.Text = "Name";
+			lblName.SetBounds(10, 44, 80, 20);
+			txtName = new TextBox();
+			txtName.SetBounds(100, 42, 190, 20);
+			Label lblPass = new Label();
+			lblPass.Text = "Password";
+			lblPass.SetBounds(10, 72, 80, 20);
+			txtPassword = new TextBox();
+			txtPassword.PasswordChar = '*';
+			txtPassword.SetBounds(100, 70, 190, 20);
+			Button btOK = new Button();
+			btOK.Text = "OK";
+			btOK.DialogResult = DialogResult.OK;
+			btOK.SetBounds(130, 105, 75, 25);
+			Button btCancel = new Button();
+			btCancel.Text = "Cancel";
+			btCancel.DialogResult = DialogResult.Cancel;
+			btCancel.SetBounds(215, 105, 75, 25);
+			Controls.AddRange(new Control[] { lblPrompt, lblName, txtName, lblPass, txtPassword, btOK, btCancel });
+			AcceptButton = btOK;
+			CancelButton = btCancel;
+		}
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			if (DialogResult != DialogResult.OK)
+				return;
+			string name = txtName.Text.Trim();
+			objUser = null;
+			if (name.Length == 0)
+			{
+				clsAppGlobals.MsgBox(this, "Enter a user name.", Text);
+				e.Cancel = true;
+				return;
+			}
+			int id = 0;
+			clsRec rs = clsADODB.Query(objPrj.db, "SELECT ID FROM users WHERE name=@p0 AND IFNULL(password, '')=@p1", name, txtPassword.Text);
+			if (rs.dr.Read())
+				id = clsADODB.safeRecInt32(rs.dr, 0);
+			rs.Close();
+			if (id != 0)
+				objUser = objPrj.ReadUser(id, true);
+			if (objUser == null)
+			{
+				clsAppGlobals.MsgBox(this, "The user name or the password is wrong.", Text);
+				txtPassword.Text = "";
+				e.Cancel = true;
+			}
+		}
+	}
+}
