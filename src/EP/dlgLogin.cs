@@ -51,6 +51,15 @@ namespace EP
 			AcceptButton = btOK;
 			CancelButton = btCancel;
 		}
+		/// <summary>
+		/// Keeps the dialog open and shows why once the closing has ended.
+		/// </summary>
+		private void refuse(FormClosingEventArgs e, string msg)
+		{
+			e.Cancel = true;
+			DialogResult = DialogResult.None;
+			BeginInvoke(new MethodInvoker(delegate { clsAppGlobals.MsgBox(this, msg, Text); }));
+		}
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
@@ -60,8 +69,7 @@ namespace EP
 			objUser = null;
 			if (name.Length == 0)
 			{
-				clsAppGlobals.MsgBox(this, "Enter a user name.", Text);
-				e.Cancel = true;
+				refuse(e, "Enter a user name.");
 				return;
 			}
 			int id = 0;
@@ -73,9 +81,8 @@ namespace EP
 				objUser = objPrj.ReadUser(id, true);
 			if (objUser == null)
 			{
-				clsAppGlobals.MsgBox(this, "The user name or the password is wrong.", Text);
 				txtPassword.Text = "";
-				e.Cancel = true;
+				refuse(e, "The user name or the password is wrong.");
 			}
 		}
 	}

@@ -59,6 +59,15 @@ namespace EP
 				clsAppGlobals.ShowModule(this, owner);
 			Dispose();
 		}
+		/// <summary>
+		/// Keeps the dialog open and shows why once the closing has ended.
+		/// </summary>
+		private void refuse(FormClosingEventArgs e, string msg)
+		{
+			e.Cancel = true;
+			DialogResult = DialogResult.None;
+			BeginInvoke(new MethodInvoker(delegate { clsAppGlobals.MsgBox(this, msg, Text); }));
+		}
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
@@ -68,13 +77,11 @@ namespace EP
 			int nAccID = Convert.ToInt32(clsADODB.Scalar(prj.db, "SELECT ID FROM users WHERE name=@p0 AND IFNULL(password, '')=@p1", sUser, txtOld.Text) ?? 0);
 			if (nAccID == 0)
 			{
-				clsAppGlobals.MsgBox(this, "The old password is wrong.", Text);
-				e.Cancel = true;
+				refuse(e, "The old password is wrong.");
 			}
 			else if (txtNew.Text != txtNew2.Text)
 			{
-				clsAppGlobals.MsgBox(this, "The new passwords differ.", Text);
-				e.Cancel = true;
+				refuse(e, "The new passwords differ.");
 			}
 			else
 			{
