@@ -97,7 +97,7 @@ namespace EP.Tests
 		}
 
 		[Fact]
-		public void LicenceRecordsRefusedByLibraryEndTheRun()
+		public void LicenceRecordsTheLibraryRefusesCountAsExpired()
 		{
 			string file = home("INSERT INTO appdata VALUES (1, 5, 7, 'reg-text'), (2, 5, 8, '0'), (101, 0, 0, 'setting')");
 			TestApp.Run(() =>
