@@ -103,12 +103,11 @@ namespace EPControl
 			return sExitCode;
 		}
 		/// <summary>
-		/// A new application is being opened: what the previous one loaded is dropped.
+		/// A new application is being opened: pages the previous one was loading are dropped.
 		/// </summary>
 		public static void NotifyAppStarting()
 		{
 			pageLoadBuffer.Clear();
-			devices.Clear();
 		}
 		public static void NotifyAppClosing()
 		{
