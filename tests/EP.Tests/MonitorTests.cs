@@ -85,17 +85,20 @@ namespace EP.Tests
 		[InlineData(false, true)]
 		public void MonitorRunsWhileApplicationRuns(bool upload, bool crash)
 		{
+			// monitor.exe is found beside EP.exe, so EP runs as a program here
 			string file = TestApp.NewApp(Home, HomeSet);
 			settings(file, upload, crash, 0);
-			run(file, () =>
+			try
 			{
 				int pid = 0;
-				waitFor(() => (pid = sup().hWnd) != 0);
+				Assert.False(TestApp.RunExe(file, 20000, () => (pid = sup().hWnd) != 0));
 				Assert.Equal(new int[] { pid }, monitors(file));
-				TestApp.Main.ExitApp(null, null);
-				Assert.Equal(0, sup().hWnd);
-				waitFor(() => monitors(file).Length == 0);
-			});
+				waitFor(() => sup().hWnd == 0 && monitors(file).Length == 0);
+			}
+			finally
+			{
+				Registry.CurrentUser.DeleteSubKeyTree(@"Software\EP\Apps\" + file.Replace('/', '_'), false);
+			}
 		}
 		[Theory]
 		[InlineData(false, false, 0)]
@@ -114,23 +117,15 @@ namespace EP.Tests
 		[Fact]
 		public void MonitorSpawnFailureIsLoggedAndSetsNoTimers()
 		{
-			string exe = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "monitor.exe");
+			// in the test host the program folder (Application.ExecutablePath's) has no monitor.exe
 			string file = TestApp.NewApp(Home, HomeSet, Device);
 			settings(file, true, true, 0);
-			File.Move(exe, exe + ".off");
-			try
+			run(file, () =>
 			{
-				run(file, () =>
-				{
-					Assert.Contains(TestApp.Seen, s => s.StartsWith("Error starting monitor. code=2"));
-					Assert.Null(timer("tmHealthMonitor"));
-					Assert.Null(timer("tmCrashMonitor"));
-				});
-			}
-			finally
-			{
-				File.Move(exe + ".off", exe);
-			}
+				Assert.Contains(TestApp.Seen, s => s.StartsWith("Error starting monitor. code=2"));
+				Assert.Null(timer("tmHealthMonitor"));
+				Assert.Null(timer("tmCrashMonitor"));
+			});
 		}
 		[Fact]
 		public void MonitorTimersFollowSettings()

@@ -138,20 +138,26 @@ namespace EP.Tests
 		}
 		/// <summary>
 		/// Runs EP.exe from the program folder as a user does (for what needs the program folder:
-		/// in the test host Application.ExecutablePath is the host's). True when it ended by
-		/// itself within the time; else it is ended.
+		/// in the test host Application.ExecutablePath is the host's). It is ended when the time
+		/// is up or, while it runs, until() holds. True when it ended by itself.
 		/// </summary>
-		public static bool RunExe(string args, int ms)
+		public static bool RunExe(string args, int ms, Func<bool> until = null)
 		{
 			var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "EP.exe") + "\" " + args);
 			psi.UseShellExecute = false;
 			using (var p = System.Diagnostics.Process.Start(psi))
 			{
-				if (p.WaitForExit(ms))
-					return true;
-				p.Kill();
-				p.WaitForExit();
-				return false;
+				DateTime end = DateTime.Now.AddMilliseconds(ms);
+				while (!p.WaitForExit(100))
+				{
+					if (DateTime.Now > end || (until != null && until()))
+					{
+						p.Kill();
+						p.WaitForExit();
+						return false;
+					}
+				}
+				return true;
 			}
 		}
 		public static frmMain Main
