@@ -322,6 +322,16 @@ namespace EPControl
 				clsAppGlobals.OnHidePage(this);
 			}
 		}
+		/// <summary>
+		/// Under Mono, taking the owner away from a shown page (frmMain does so when it hides
+		/// itself) parks its window out of sight; a new handle puts it back on the desktop.
+		/// </summary>
+		protected override void OnParentChanged(EventArgs e)
+		{
+			base.OnParentChanged(e);
+			if (Parent == null && TopLevel && IsHandleCreated && !IsDisposed)
+				RecreateHandle();
+		}
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
