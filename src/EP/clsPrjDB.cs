@@ -186,6 +186,9 @@ namespace EP
 			if (frm == null)
 				return null;
 			readProps(frm, pageID, 0);
+			// an application without security opens every page without a log-on
+			if (frmMain.objApp != null && frmMain.objApp.security == enumSecurityTypes.None)
+				frm.setProperty(8, 0);
 			List<int> parents = new List<int>();
 			List<IPerformer> ps = readPerformers(pageID, parents);
 			for (int i = 0; i < ps.Count; i++)

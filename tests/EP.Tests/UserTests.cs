@@ -132,7 +132,7 @@ namespace EP.Tests
 		[Fact]
 		public void SecurityNoneOpensPagesWithoutLogOn()
 		{
-			string file = app(0, 0);
+			string file = app(2, 0);
 			TestApp.Run(() =>
 			{
 				logOnWith();
