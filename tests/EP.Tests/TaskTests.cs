@@ -99,8 +99,9 @@ namespace EP.Tests
 		[Fact]
 		public void PageClickPassesEventValueAndLastPageCloseEnds()
 		{
-			string file = TestApp.NewApp(Join(pages, new[] { "INSERT INTO tasks VALUES (1, 'click', 0)", "INSERT INTO handlers VALUES (1, 0, 1, 0, 1)" },
-				SetProp(10, 1, 0, 0, 1, 1, 6, 1, "0")));
+			// the page's click handler is a single action (not a task)
+			string file = TestApp.NewApp(Join(pages, new[] { "INSERT INTO handlers VALUES (1, 0, 1, 1, 10)" },
+				SetProp(10, 0, 0, 0, 1, 1, 6, 1, "0")));
 			TestApp.Run(() =>
 			{
 				Assert.True(TestApp.Start(file));
