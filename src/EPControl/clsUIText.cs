@@ -57,7 +57,7 @@ namespace EPControl
 			clsUIMessages t = table as clsUIMessages;
 			if (t == null)
 				return "";
-			if (db != null && !UseDefault && nLang != 0)
+			if (db != null && !UseDefault)
 			{
 				try
 				{
