@@ -5488,8 +5488,8 @@ namespace EP
 
         #region screensaver support
         /// <summary>
-        /// bCloseAll closes every page. Otherwise the visible pages are marked so ExitScreenSaver
-        /// can remove them.
+        /// bCloseAll closes every page. Otherwise the pages not showing are marked so
+        /// ExitScreenSaver can remove them and bring back the ones that were showing.
         /// </summary>
         private void SetupScreenSaver(bool bCloseAll)
         {
@@ -5500,6 +5500,9 @@ namespace EP
             this.BackColor = Color.Black;
             this.WindowState = FormWindowState.Maximized;
             this.Show();
+            //covers the screen and the pages where no window manager maximizes
+            this.Bounds = Screen.PrimaryScreen.Bounds;
+            this.BringToFront();
             if (bCloseAll)
             {
                 objPageRing.ClearPages();

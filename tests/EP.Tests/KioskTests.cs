@@ -128,6 +128,7 @@ namespace EP.Tests
 				Assert.True(clsAppGlobals.bScreenSaverMode);
 				Assert.Equal(System.Drawing.Color.Black, TestApp.Main.BackColor);
 				Assert.True(TestApp.Main.Visible);
+				Assert.Equal(Screen.PrimaryScreen.Bounds, TestApp.Main.Bounds);
 				Assert.Equal(cursor - 1, cursorCount());
 
 				click(2);
