@@ -22,8 +22,12 @@ namespace EP.Tests
 			TestApp.Sql(dest, "UPDATE props SET value='" + caption + "' WHERE page=1 AND idx=6");
 			File.SetLastWriteTimeUtc(dest, DateTime.UtcNow.AddMinutes(1));
 		}
+		/// <summary>
+		/// The delta settings of the file; they are removed when the test's Run ends.
+		/// </summary>
 		private static void SetDelta(string file, string folder)
 		{
+			TestApp.AfterRun = () => Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\EP\Apps\" + file.Replace('/', '_'), false);
 			clsAppReg.sPrjFile = file;
 			clsAppReg reg = new clsAppReg("Delta");
 			reg.SetRegValue("Folder", folder);
@@ -106,26 +110,12 @@ namespace EP.Tests
 		[Fact]
 		public void UpdateArgumentAppliesReceivedFileBeforeStart()
 		{
+			// EP.exe as update.exe starts it: Main parses /U<hwnd>_<code>_<Y|N>_"<file>"
 			string file = NewApp("Version 1");
-			string dir = Path.GetDirectoryName(file);
-			NewerCopy(file, Path.Combine(dir, "Received", "app.ezp"), "Version 2");
-			TestApp.Run(() =>
-			{
-				// Main's parse of /U<hwnd>_<code>_<Y|N>_"<file>"
-				EPStartup epsup = new EPStartup();
-				epsup.RunUpdate = true;
-				string s = ("/U77_3_N_\"" + file + "\"").Substring(2);
-				epsup.UpdateHandle = Convert.ToInt32(clsUtil.PopUnderscore(ref s));
-				Assert.Equal("3", clsUtil.PopUnderscore(ref s));
-				epsup.IsKiosk = clsUtil.PopUnderscore(ref s) == "Y";
-				Assert.Equal(file, s.Replace("\"", ""));
-				clsAppReg.sPrjFile = file;
-				clsAppGlobals.sAppFolder = dir;
-				Assert.True(epsup.PreProcess());
-				Assert.True(TestApp.Start(file));
-				Assert.Equal("Version 2", TestApp.Main.objPageRing.GetCurPage().Text);
-			});
+			NewerCopy(file, Path.Combine(Path.GetDirectoryName(file), "Received", "app.ezp"), "Version 2");
+			TestApp.RunExe("\"/U77_3_N_\\\"" + file + "\\\"\"", 20000, () => Log(file).Contains("delta update applied: 1"));
 			Assert.Contains("delta update applied: 1", Log(file));
+			Assert.Equal("Version 2", TestApp.Scalar(file, "SELECT value FROM props WHERE page=1 AND idx=6"));
 		}
 
 		[Fact]

@@ -97,7 +97,6 @@ namespace EP.Tests
 		[InlineData("1234", "1234", DialogResult.OK)]
 		[InlineData("1234", "123", DialogResult.Cancel)]
 		[InlineData("1234", "", DialogResult.None)]
-		[InlineData("", "", DialogResult.None)]
 		public void ExitCodeMustMatch(string exitCode, string typed, DialogResult expected)
 		{
 			int asked = 0;

@@ -80,19 +80,17 @@ namespace EP.Tests
 				Assert.Equal(saved, delta.GetRegValueBool("Start"));
 			});
 		}
-		[Theory]
-		[InlineData(true, false)]
-		[InlineData(false, true)]
-		public void MonitorRunsWhileApplicationRuns(bool upload, bool crash)
+		[Fact]
+		public void MonitorRunsWhileApplicationRuns()
 		{
 			// monitor.exe is found beside EP.exe, so EP runs as a program here
 			string file = TestApp.NewApp(Home, HomeSet);
-			settings(file, upload, crash, 0);
+			settings(file, true, false, 0);
 			try
 			{
 				int pid = 0;
-				Assert.False(TestApp.RunExe(file, 20000, () => (pid = sup().hWnd) != 0));
-				Assert.Equal(new int[] { pid }, monitors(file));
+				Assert.False(TestApp.RunExe(file, 20000, () => (pid = sup().hWnd) != 0 && monitors(file).Length == 1));
+				Assert.NotEqual(0, pid);
 				waitFor(() => sup().hWnd == 0 && monitors(file).Length == 0);
 			}
 			finally

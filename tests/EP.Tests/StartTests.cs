@@ -23,6 +23,7 @@ namespace EP.Tests
 				Assert.True(page.Visible);
 				Assert.Equal("Welcome", page.Text);
 				Assert.Equal(new System.Drawing.Size(320, 240), page.ClientSize);
+				Assert.Equal(new System.Drawing.Point(40, 50), page.Location);
 			});
 		}
 	

@@ -118,43 +118,48 @@ namespace EP.Tests
 		[Fact]
 		public void ActionsLoadPagesOnDemandExceptCloseAndHide()
 		{
-			// close page 2 (not loaded: no load), load page 3 without showing, show page 2
-			string file = TestApp.NewApp(ClickTask(Act(10, 1, 0, 2, 0, 0), Act(11, 1, 1, 3, 0, 21), Act(12, 1, 2, 2, 0, 2)));
+			// close and hide page 2 (not open: not loaded), load page 3 without showing it
+			string file = TestApp.NewApp(ClickTask(Act(10, 1, 0, 2, 0, 0), Act(11, 1, 1, 2, 0, 18), Act(12, 1, 2, 3, 0, 21)));
 			TestApp.Run(() =>
 			{
 				Assert.True(TestApp.Start(file));
 				Click((Control)Home.FindComponentByID(1));
 				clsPageRing ring = TestApp.Main.objPageRing;
+				Assert.Null(ring.FindPageByID(2));
 				Assert.False(ring.FindPageByID(3).Visible);
-				Assert.True(ring.FindPageByID(2).Visible);
-				Assert.Same(ring.FindPageByID(2), ring.GetCurPage());
 			});
 		}
 
 		[Fact]
-		public void ApplicationMethod23StopsTheList()
+		public void ActionConditionSkipsItAndApplicationMethod23StopsTheList()
 		{
-			string file = TestApp.NewApp(ClickTask(SetProp(10, 1, 0, 0, 1, 2, 6, 0, "one"), Act(11, 1, 1, 0, 0, 23), SetProp(12, 1, 0, 2, 1, 2, 6, 0, "two")));
+			string file = TestApp.NewApp(ClickTask(SetProp(10, 1, 0, 0, 1, 2, 6, 0, "one"), SetProp(11, 1, 0, 1, 1, 1, 6, 0, "skipped"),
+				new[] { "UPDATE actions SET condition=1 WHERE ID=11", "INSERT INTO conditions VALUES (1, 1, 2, 6, '=', 'x')" },
+				Act(12, 1, 2, 0, 0, 23), SetProp(13, 1, 0, 3, 1, 2, 6, 0, "two")));
 			TestApp.Run(() =>
 			{
 				Assert.True(TestApp.Start(file));
 				Click((Control)Home.FindComponentByID(1));
 				Assert.Equal("one", Text(Home, 2));
+				Assert.Equal("first", Text(Home, 1));
 			});
 		}
 
 		[Fact]
 		public void TaskRunningItselfLastRepeatsUntilConditionTurnsFalse()
 		{
-			// while B2 <> 'done': B2 = 'done', run this task again; else B1 = 'again'
+			// while B2 <> 'done': run task 2 (page caption = 'sub'), B2 = 'done', run this task again;
+			// else B1 = 'again'
 			string file = TestApp.NewApp(ClickTask(
 				new[] { "UPDATE tasks SET condition=1 WHERE ID=1", "INSERT INTO conditions VALUES (1, 1, 2, 6, '<>', 'done')",
-					"INSERT INTO actions VALUES (1, 1, 0, 1, 'again', 0, 0, -100, 0)" },
-				SetProp(10, 1, 0, 0, 1, 2, 6, 0, "done"), SetProp(11, 1, 1, 0, 1, 1, 6, 0, "again")));
+					"INSERT INTO tasks VALUES (2, 'sub', 0)", "INSERT INTO actions VALUES (2, 1, 0, 0, 'sub', 0, 0, -100, 0)",
+					"INSERT INTO actions VALUES (1, 1, 0, 2, 'again', 0, 0, -100, 0)" },
+				SetProp(20, 2, 0, 0, 1, 0, 6, 0, "sub"), SetProp(10, 1, 0, 1, 1, 2, 6, 0, "done"), SetProp(11, 1, 1, 0, 1, 1, 6, 0, "again")));
 			TestApp.Run(() =>
 			{
 				Assert.True(TestApp.Start(file));
 				Click((Control)Home.FindComponentByID(1));
+				Assert.Equal("sub", Home.Text);
 				Assert.Equal("done", Text(Home, 2));
 				Assert.Equal("again", Text(Home, 1));
 			});

@@ -21,6 +21,8 @@ namespace EP.Tests
 		public static List<string> Seen = new List<string>();
 		/// <summary>Answers a dialog: a result closes it, None leaves it open.</summary>
 		public static Func<Form, string, DialogResult> Answer = (f, s) => DialogResult.OK;
+		/// <summary>Runs once after the next Run, to remove what the test left.</summary>
+		public static Action AfterRun;
 		private static System.Windows.Forms.Timer timer;
 		private static Dictionary<Form, DateTime> handled = new Dictionary<Form, DateTime>();
 
@@ -83,6 +85,9 @@ namespace EP.Tests
 			t.SetApartmentState(ApartmentState.STA);
 			t.Start();
 			t.Join();
+			if (AfterRun != null)
+				AfterRun();
+			AfterRun = null;
 			if (err != null)
 				throw new Exception(err.Message, err);
 		}
