@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using EPControl;
 using WindowsUtility;
 
 namespace EP
@@ -11,9 +12,6 @@ namespace EP
 	{
 		private string sSplash;
 		private string sUpdateFile;
-		public EPApp(string splashFile) : this(splashFile, "")
-		{
-		}
 		/// <summary>
 		/// updateFile: the list of system files (Main's /u) to copy before the application opens.
 		/// </summary>
@@ -37,6 +35,12 @@ namespace EP
 			MainForm = frm;
 			frm.objSplash = splash;
 			bool bOk = frm.StartEPApp(false);
+			if (bOk && clsDeltaReceiver.sPendingSysFiles != null)
+			{
+				// a new instance copies the received system files (frmMain restarts EP and ends)
+				clsAppGlobals.OnCopySysFiles(clsDeltaReceiver.sPendingSysFiles);
+				bOk = !frmMain.bExiting;
+			}
 			if (bOk)
 			{
 				frm.SetDesignMode(true);

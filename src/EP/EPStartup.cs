@@ -50,7 +50,7 @@ namespace EP
 		{
 			string sErr = "";
 			string sMsg = "";
-			string sDir = WinUtil.MakePathName(InstallDir.Replace("\"", ""));
+			string sDir = InstallDir.Replace("\"", "").TrimEnd('/', '\\');
 			try
 			{
 				if (!Directory.Exists(sDir))

@@ -16,6 +16,8 @@ namespace EP
 	public class clsDeltaReceiver
 	{
 		public static bool Debug;
+		/// <summary>The list of received system files still to be copied, or null.</summary>
+		public static string sPendingSysFiles;
 		private const string SysFolder = "sys";
 		public clsDeltaSchedule Schedule = new clsDeltaSchedule();
 		private string sFolder;
@@ -79,8 +81,8 @@ namespace EP
 		/// <summary>
 		/// Copies the received files that are newer than the application's over them; n is how
 		/// many. Received files of the "sys" folder newer than the program's are written to a
-		/// list file, which is handed to clsAppGlobals.OnCopySysFiles (copied here when no one
-		/// takes it).
+		/// list file, which is handed to clsAppGlobals.OnCopySysFiles, or kept in
+		/// sPendingSysFiles until the main window can take it (while /U applies the releases).
 		/// </summary>
 		public bool ProcessReleases(out int n, out string sErr)
 		{
@@ -112,7 +114,7 @@ namespace EP
 					if (clsAppGlobals.OnCopySysFiles != null)
 						clsAppGlobals.OnCopySysFiles(sList);
 					else
-						CopySysFiles(sList);
+						sPendingSysFiles = sList;
 					n += sys.Count;
 				}
 			}

@@ -106,7 +106,6 @@ namespace EP
 		{
 			clsApp app = new clsApp();
 			readProps(app, 0, 0);
-			app.bCoverDesktop = (bool)app.getProperty(7, null);
 			frmMain.objApp = app;
 			foreach (IPerformer p in readPerformers(0))
 			{
@@ -152,16 +151,18 @@ namespace EP
 		/// <summary>
 		/// Loads once the performer assemblies (DLLs) of the program folder.
 		/// </summary>
+		private static bool bPluginsLoaded;
 		private static void loadPlugins()
 		{
-			if (clsAppGlobals.PerformerFactory.Count > 0)
+			if (bPluginsLoaded)
 				return;
+			bPluginsLoaded = true;
 			foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
 			{
 				try
 				{
 					clsAssemblyReg a = new clsAssemblyReg(clsAppGlobals.PerformerFactory.Count + 1, f, 1);
-					if (a[0] != null)
+					if (a.TypeCount > 0)
 						clsAppGlobals.PerformerFactory.AppendAssembly(a);
 				}
 				catch (Exception)

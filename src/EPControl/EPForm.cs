@@ -205,12 +205,17 @@ namespace EPControl
 			return null;
 		}
 		/// <summary>
-		/// Every performer with the ID at any depth (the copies of a group's performer too).
+		/// Every performer with the ID: at any depth, and a group's performer with its copies.
 		/// </summary>
 		public List<IPerformer> FindAllByID(int ctrlID)
 		{
 			List<IPerformer> v = new List<IPerformer>();
 			findAll(Controls, ctrlID, v);
+			foreach (IPerformer p in children)
+			{
+				if (p.ID == ctrlID && !v.Contains(p))
+					v.Add(p);
+			}
 			return v;
 		}
 		private static void findAll(Control.ControlCollection cs, int ctrlID, List<IPerformer> v)

@@ -116,7 +116,8 @@ namespace EPControl
 			makeItems();
 		}
 		/// <summary>
-		/// A new performer of the template's type with its identity and property values.
+		/// A new performer of the template's type with its identity, property values and event
+		/// handlers.
 		/// </summary>
 		public static IPerformer Copy(IPerformer t)
 		{
@@ -124,6 +125,12 @@ namespace EPControl
 			c.SetIdentity(t.ID, t.InstanceName, t.ParentID);
 			for (int i = 1; i < t.Count; i++)
 				c.setProperty(i, t.getProperty(i, null));
+			clsMultiEvent ev;
+			for (int i = 0; (ev = t.GetEvent(i)) != null; i++)
+			{
+				for (int j = 0; j < ev.Count; j++)
+					c.GetEvent(i).AddHandler((clsTask)ev[j]);
+			}
 			return c;
 		}
 		private void makeItems()

@@ -34,6 +34,10 @@ namespace EPControl
 		{
 			get { return types[i]; }
 		}
+		public int TypeCount
+		{
+			get { return types.Count; }
+		}
 		public Type FindType(string name)
 		{
 			foreach (Type t in types)

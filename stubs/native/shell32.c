@@ -9,13 +9,16 @@
 #include <sys/stat.h>
 #include <unistd.h>
 
-/* Windows paths from the program: backslashes become slashes. */
+/* Windows paths from the program: backslashes become slashes and quotes around it go. */
 static char *unixpath(const char *s)
 {
-	char *p, *r = strdup(s != NULL ? s : "");
-	for (p = r; *p; p++)
-		if (*p == '\\')
-			*p = '/';
+	char *p, *q, *r = strdup(s != NULL ? s : "");
+	for (p = q = r; *p; p++)
+	{
+		if (*p != '"')
+			*q++ = *p == '\\' ? '/' : *p;
+	}
+	*q = 0;
 	return r;
 }
 

@@ -175,11 +175,17 @@ namespace EP.Tests
 			{
 				Assert.True(TestApp.Start(file));
 				EPForm page = TestApp.Main.objPageRing.GetCurPage();
-				EPGroupItem[] items = Array.ConvertAll(((Control)page.FindComponentByID(5)).Controls.Cast<Control>().ToArray(), c => (EPGroupItem)c);
+				Control group = (Control)page.FindComponentByID(5);
+				EPGroupItem[] items = group.Controls.Cast<EPGroupItem>().ToArray();
 				Assert.Equal(3, items.Length);
 				Click(items[1].SubItems[0]);
 				Assert.Equal("hit", items[1].SubItems[1].Text);
 				Assert.Equal("", items[0].SubItems[1].Text);
+				// items made anew keep the handlers
+				((IPerformer)group).setProperty(6, 2);
+				items = group.Controls.Cast<EPGroupItem>().ToArray();
+				Click(items[0].SubItems[0]);
+				Assert.Equal("hit", items[0].SubItems[1].Text);
 			});
 		}
 

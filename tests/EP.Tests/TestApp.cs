@@ -138,7 +138,7 @@ namespace EP.Tests
 			clsAppGlobals.sAppFolder = Path.GetDirectoryName(file);
 			clsAppGlobals.OnException = new NotifyInfo(frmMain.LogError);
 			clsAppGlobals.objMainMsg = clsUIep.objMainMsg;
-			EPApp app = new EPApp("");
+			EPApp app = new EPApp("", "");
 			return app.Start();
 		}
 		/// <summary>
