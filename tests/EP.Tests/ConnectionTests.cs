@@ -81,6 +81,7 @@ namespace EP.Tests
 		public void RegistryValuesWinAtRunTime()
 		{
 			string file = twoConnections();
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\EP\DataSources\1", false);
 			RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\EP\DataSources\1");
 			try
 			{

@@ -48,18 +48,15 @@ namespace EP.Tests
 		[Fact]
 		public void RegisterWritesRegistryAndAssociationAndEnds()
 		{
-			string keep = frmMain.sPrjFile;
-			TestApp.Run(() =>
-			{
-				typeof(frmMain).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[] { "/R" } });
-				Assert.Equal(0, Application.OpenForms.Count);
-			});
-			frmMain.sPrjFile = keep;
+			Registry.ClassesRoot.DeleteSubKeyTree(".ezp", false);
+			Registry.ClassesRoot.DeleteSubKeyTree("Limnor", false);
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\EP\Release", false);
+			string exe = Path.Combine(TestApp.Folder, "EP.exe");
+			Assert.True(TestApp.RunExe("/R", 30000));
 			Assert.Equal("Limnor", Registry.ClassesRoot.OpenSubKey(".ezp").GetValue(""));
-			Assert.Contains(Application.ExecutablePath, (string)Registry.ClassesRoot.OpenSubKey(@"Limnor\shell\open\Command").GetValue(""));
-			Assert.Equal(Application.StartupPath, Registry.CurrentUser.OpenSubKey(@"Software\EP").GetValue("Path"));
-			Assert.NotNull(Registry.CurrentUser.OpenSubKey(@"Software\EP\Release").GetValue("HideNotes"));
-			Directory.Delete(Path.Combine(Application.StartupPath, "ShellNew"), true);
+			Assert.Contains(exe, (string)Registry.ClassesRoot.OpenSubKey(@"Limnor\shell\open\Command").GetValue(""));
+			Assert.Equal(Path.GetDirectoryName(exe), Registry.CurrentUser.OpenSubKey(@"Software\EP").GetValue("Path"));
+			Assert.Equal(0, Registry.CurrentUser.OpenSubKey(@"Software\EP\Release").GetValue("HideNotes"));
 		}
 
 		[Fact]

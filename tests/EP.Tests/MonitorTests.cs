@@ -107,9 +107,9 @@ namespace EP.Tests
 			settings(file, upload, crash, known);
 			run(file, () =>
 			{
-				TestApp.Pump(2000);
+				// a start would be tried, and fail: the test host's folder has no monitor.exe
+				Assert.DoesNotContain(TestApp.Seen, s => s.StartsWith("Error starting monitor"));
 				Assert.Equal(known, sup().hWnd);
-				Assert.Empty(monitors(file));
 			});
 		}
 		[Fact]

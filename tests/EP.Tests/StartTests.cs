@@ -32,8 +32,9 @@ namespace EP.Tests
 		{
 			string file = Path.Combine(Path.GetDirectoryName(TestApp.NewApp()), "new.ezp");
 			// with no page to show EP waits on message 18 and is ended
-			Assert.False(TestApp.RunExe(file, 8000));
-			Assert.Equal("1.2", TestApp.Scalar(file, "SELECT value FROM info WHERE name='version'"));
+			string sql = "SELECT value FROM info WHERE name='version'";
+			Assert.False(TestApp.RunExe(file, 30000, () => TestApp.Holds(file, sql, "1.2")));
+			Assert.Equal("1.2", TestApp.Scalar(file, sql));
 		}
 
 		[Fact]

@@ -222,8 +222,9 @@ namespace EP.Tests
 			Assert.Contains("Action 1: set10", trace);
 			Assert.Contains("Task end: click", trace);
 			// the action log's template is found beside EP.exe only
-			Assert.False(TestApp.RunExe(file, 8000));
-			Assert.Equal("B2", TestApp.Scalar(file + "_actLog.mdb", "SELECT performer FROM actlog WHERE action='set10'"));
+			string sql = "SELECT performer FROM actlog WHERE action='set10'";
+			Assert.False(TestApp.RunExe(file, 30000, () => TestApp.Holds(file + "_actLog.mdb", sql, "B2")));
+			Assert.Equal("B2", TestApp.Scalar(file + "_actLog.mdb", sql));
 		}
 	
 		[Theory]

@@ -50,6 +50,20 @@ namespace EP.Tests
 					clsADODB.Execute(cn, s);
 			}
 		}
+		/// <summary>
+		/// Whether the file exists and the query gives the value (a file being written gives false).
+		/// </summary>
+		public static bool Holds(string file, string sql, object value)
+		{
+			try
+			{
+				return File.Exists(file) && value.Equals(Scalar(file, sql));
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
 		public static object Scalar(string file, string sql)
 		{
 			using (var cn = clsADODB.Open(file))
