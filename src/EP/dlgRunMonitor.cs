@@ -21,7 +21,7 @@ namespace EP
 		{
 			Text = "Runtime settings";
 			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			MaximizeBox = false;
 			MinimizeBox = false;
 			ShowInTaskbar = false;

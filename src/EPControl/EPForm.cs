@@ -334,7 +334,7 @@ namespace EPControl
 		protected override void OnParentChanged(EventArgs e)
 		{
 			base.OnParentChanged(e);
-			if (Parent == null && TopLevel && IsHandleCreated && !IsDisposed)
+			if (Parent == null && TopLevel && IsHandleCreated && !IsDisposed && !Disposing)
 				RecreateHandle();
 		}
 		protected override void OnResize(EventArgs e)
