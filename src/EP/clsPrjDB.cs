@@ -577,6 +577,13 @@ namespace EP
 		#endregion
 		#region users
 		/// <summary>
+		/// The ID of the user with that name and password, or 0.
+		/// </summary>
+		public int FindUser(string name, string password)
+		{
+			return Convert.ToInt32(clsADODB.Scalar(db, "SELECT ID FROM users WHERE name=@p0 AND IFNULL(password, '')=@p1", name, password) ?? 0);
+		}
+		/// <summary>
 		/// Shows the log-on dialog; the user, or null when it is cancelled.
 		/// </summary>
 		public clsUser login(string prompt, Form owner)

@@ -1,4 +1,3 @@
-using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
@@ -52,13 +51,13 @@ namespace EP
 			CancelButton = btCancel;
 		}
 		/// <summary>
-		/// Keeps the dialog open and shows why once the closing has ended.
+		/// Keeps the closing dialog open and shows why once the closing has ended.
 		/// </summary>
-		private void refuse(FormClosingEventArgs e, string msg)
+		internal static void refuse(Form dlg, FormClosingEventArgs e, string msg)
 		{
 			e.Cancel = true;
-			DialogResult = DialogResult.None;
-			BeginInvoke(new MethodInvoker(delegate { clsAppGlobals.MsgBox(this, msg, Text); }));
+			dlg.DialogResult = DialogResult.None;
+			dlg.BeginInvoke(new MethodInvoker(delegate { clsAppGlobals.MsgBox(dlg, msg, dlg.Text); }));
 		}
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
@@ -69,20 +68,16 @@ namespace EP
 			objUser = null;
 			if (name.Length == 0)
 			{
-				refuse(e, "Enter a user name.");
+				refuse(this, e, "Enter a user name.");
 				return;
 			}
-			int id = 0;
-			clsRec rs = clsADODB.Query(objPrj.db, "SELECT ID FROM users WHERE name=@p0 AND IFNULL(password, '')=@p1", name, txtPassword.Text);
-			if (rs.dr.Read())
-				id = clsADODB.safeRecInt32(rs.dr, 0);
-			rs.Close();
+			int id = objPrj.FindUser(name, txtPassword.Text);
 			if (id != 0)
 				objUser = objPrj.ReadUser(id, true);
 			if (objUser == null)
 			{
 				txtPassword.Text = "";
-				refuse(e, "The user name or the password is wrong.");
+				refuse(this, e, "The user name or the password is wrong.");
 			}
 		}
 	}

@@ -59,29 +59,20 @@ namespace EP
 				clsAppGlobals.ShowModule(this, owner);
 			Dispose();
 		}
-		/// <summary>
-		/// Keeps the dialog open and shows why once the closing has ended.
-		/// </summary>
-		private void refuse(FormClosingEventArgs e, string msg)
-		{
-			e.Cancel = true;
-			DialogResult = DialogResult.None;
-			BeginInvoke(new MethodInvoker(delegate { clsAppGlobals.MsgBox(this, msg, Text); }));
-		}
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
 			if (DialogResult != DialogResult.OK)
 				return;
 			clsPrjDB prj = frmMain.objMainForm.objPrj;
-			int nAccID = Convert.ToInt32(clsADODB.Scalar(prj.db, "SELECT ID FROM users WHERE name=@p0 AND IFNULL(password, '')=@p1", sUser, txtOld.Text) ?? 0);
+			int nAccID = prj.FindUser(sUser, txtOld.Text);
 			if (nAccID == 0)
 			{
-				refuse(e, "The old password is wrong.");
+				dlgLogin.refuse(this, e, "The old password is wrong.");
 			}
 			else if (txtNew.Text != txtNew2.Text)
 			{
-				refuse(e, "The new passwords differ.");
+				dlgLogin.refuse(this, e, "The new passwords differ.");
 			}
 			else
 			{
