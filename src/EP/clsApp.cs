@@ -149,12 +149,15 @@ namespace EP
 			}
 		}
 		/// <summary>
-		/// Entering run mode attaches the application's event handlers from the file.
+		/// Entering run mode opens the trace and attaches the application's event handlers from the file.
 		/// </summary>
 		public void OnModeChange(bool runMode)
 		{
 			if (runMode && frmMain.objMainForm != null && frmMain.objMainForm.objPrj != null)
+			{
+				OpenTrace();
 				frmMain.objMainForm.objPrj.LoadPageEventHandlers(this);
+			}
 			foreach (IPerformer p in globals)
 				p.OnModeChange(runMode);
 		}
@@ -181,17 +184,9 @@ namespace EP
 			if (frmMain.objMainForm != null)
 				frmMain.objMainForm.BackColor = s.Length > 0 ? ColorTranslator.FromHtml(s) : Color.CadetBlue;
 		}
-		/// <summary>
-		/// The end event runs at once. The start event runs from the message loop, once the start
-		/// has finished, so its tasks can open pages.
-		/// </summary>
 		public void FireStartEnd(bool starting)
 		{
-			frmMain frm = frmMain.objMainForm;
-			if (starting && frm != null && frm.IsHandleCreated)
-				frm.BeginInvoke(new MethodInvoker(delegate { events[0].Fire(this); }));
-			else
-				events[starting ? 0 : 1].Fire(this);
+			events[starting ? 0 : 1].Fire(this);
 		}
 		/// <summary>
 		/// With the debug trace property, opens &lt;application folder&gt;/&lt;name&gt;_trace.txt.

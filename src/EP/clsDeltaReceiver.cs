@@ -152,7 +152,7 @@ namespace EP
 		}
 		private static bool isNewer(string src, string dest)
 		{
-			return !File.Exists(dest) || File.GetLastWriteTimeUtc(src) > File.GetLastWriteTimeUtc(dest);
+			return !File.Exists(dest) || (File.GetLastWriteTimeUtc(src) - File.GetLastWriteTimeUtc(dest)).TotalSeconds >= 1;
 		}
 		/// <summary>
 		/// Copies the file when it is newer than the target, keeping its time; true when copied.

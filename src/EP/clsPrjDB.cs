@@ -546,12 +546,14 @@ namespace EP
 			CreateBasePrj(w);
 		}
 		/// <summary>
-		/// The licence code the file carries (info row 'licence'); absent: 0, not licensed.
+		/// The licence code the file carries (info row 'licence') once the licence library confirms
+		/// it; absent or refused: 0, not licensed.
 		/// </summary>
 		public int ActionCount()
 		{
 			int n;
-			if (int.TryParse(clsProperty.ToString(clsADODB.Scalar(db, "SELECT value FROM info WHERE name='licence'")), out n))
+			string code = clsProperty.ToString(clsADODB.Scalar(db, "SELECT value FROM info WHERE name='licence'"));
+			if (int.TryParse(code, out n) && WinUtil.AddTask(code) == 0)
 				return n;
 			return 0;
 		}

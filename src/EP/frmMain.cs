@@ -656,10 +656,7 @@ namespace EP
                                     {
                                         if (logActs)
                                         {
-                                            // Uses task.objActions for the name even when the ELSE
-                                            // branch is running, so logged names follow the IF
-                                            // list.
-                                            objApp.LogAct(sender, Act, task.objActions[i].sName);
+                                            objApp.LogAct(sender, Act, actions[i].sName);
                                         }
                                         if (act.methodParams != null)
                                         {
@@ -1143,9 +1140,8 @@ namespace EP
                     {
                         if (!bPageOK)
                         {
-                            // At run time a page the user may not see is closed right after
-                            // loading, yet the closed form is still returned.
                             frm.Close();
+                            return null;
                         }
                         else
                         {

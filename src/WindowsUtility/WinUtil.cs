@@ -567,9 +567,7 @@ namespace WindowsUtility
 						{
 							// Keeps the UI responsive between subfolders during long copies.
 							Application.DoEvents();
-							// Tests the first character of the full subfolder path returned by
-							// GetDirectories, not of the folder name.
-							if (subDirs[i][0] == '.')
+							if (Path.GetFileName(subDirs[i])[0] == '.')
 								continue;
 							// sErr is overwritten by each recursive call. The first failure stops
 							// the copy and its message is returned.
@@ -615,7 +613,7 @@ namespace WindowsUtility
 					{
 						for (int i = 0; i < subDirs.Length; i++)
 						{
-							if (subDirs[i][0] == '.')
+							if (Path.GetFileName(subDirs[i])[0] == '.')
 								continue;
 							bOk = XCopy( subDirs[i], sDestFolder + "\\" + Path.GetFileName(subDirs[i]), sPrompt, sTitle, out sErr);
 							if (!bOk)

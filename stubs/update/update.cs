@@ -4,6 +4,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 
 class Program
@@ -31,7 +33,7 @@ class Program
 	}
 	/// <summary>
 	/// Whether another process runs the EP.exe given: a word of its command line names it (by
-	/// its full path, or by a relative one, which is taken as this one).
+	/// its full path, or by one relative to that process's working folder).
 	/// </summary>
 	static bool epRunning(string ep)
 	{
@@ -47,7 +49,7 @@ class Program
 				{
 					string f = w.Replace('\\', '/');
 					if (string.Equals(Path.GetFileName(f), "EP.exe", StringComparison.OrdinalIgnoreCase)
-						&& (!Path.IsPathRooted(f) || Path.GetFullPath(f) == ep))
+						&& Path.GetFullPath(Path.Combine(cwd(d), f)) == ep)
 						return true;
 				}
 			}
@@ -59,5 +61,14 @@ class Program
 			}
 		}
 		return false;
+	}
+	[DllImport("libc")]
+	static extern int readlink(string path, byte[] buf, int size);
+	/// <summary>The working folder of the process whose /proc folder is given.</summary>
+	static string cwd(string d)
+	{
+		byte[] buf = new byte[4096];
+		int n = readlink(Path.Combine(d, "cwd"), buf, buf.Length);
+		return n > 0 ? Encoding.UTF8.GetString(buf, 0, n) : "/";
 	}
 }

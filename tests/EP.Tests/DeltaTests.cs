@@ -14,13 +14,16 @@ namespace EP.Tests
 			return TestApp.NewApp("INSERT INTO pages VALUES (1, 1, 'Home', 40, 50, 320, 240, 0)",
 				"INSERT INTO props VALUES (1, 0, 6, '" + caption + "')", "UPDATE projects SET homepage=1 WHERE ID=1");
 		}
-		/// <summary>A copy of the application file with another caption, a minute newer.</summary>
+		/// <summary>
+		/// A copy of the application file with another caption, a minute newer (set by touch, with
+		/// the full precision of a file written by hand).
+		/// </summary>
 		private static void NewerCopy(string file, string dest, string caption)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(dest));
 			File.Copy(file, dest);
 			TestApp.Sql(dest, "UPDATE props SET value='" + caption + "' WHERE page=1 AND idx=6");
-			File.SetLastWriteTimeUtc(dest, DateTime.UtcNow.AddMinutes(1));
+			System.Diagnostics.Process.Start("touch", "-d \"+1 minute\" \"" + dest + "\"").WaitForExit();
 		}
 		/// <summary>
 		/// The delta settings of the file; they are removed when the test's Run ends.
@@ -61,6 +64,9 @@ namespace EP.Tests
 				TestApp.Pump(1500);
 				Assert.Contains("delta update applied:1", Log(file));
 				Assert.Contains("Update received", TestApp.Seen);
+				// the unchanged release is not received again
+				Poll();
+				Assert.Contains("delta update applied:0", Log(file));
 				Timer ask = (Timer)typeof(frmMain).GetField("tmApplyDelta", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TestApp.Main);
 				Assert.True(ask.Enabled);
 				Assert.Equal(60000, ask.Interval);

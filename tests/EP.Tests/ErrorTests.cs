@@ -115,7 +115,9 @@ namespace EP.Tests
 			File.WriteAllText(Path.Combine(src, "sub", "b.txt"), "b");
 			File.WriteAllText(Path.Combine(dst, "a.txt"), "old");
 			File.SetAttributes(Path.Combine(dst, "a.txt"), FileAttributes.ReadOnly);
-			Assert.True(WinUtil.XCopy(src, dst, out err), err);
+			// a source relative to the working folder ("../..")
+			string rel = string.Concat(System.Linq.Enumerable.Repeat("../", Environment.CurrentDirectory.Split('/').Length)) + src.TrimStart('/');
+			Assert.True(WinUtil.XCopy(rel, dst, out err), err);
 			Assert.Equal("new", File.ReadAllText(Path.Combine(dst, "a.txt")));
 			Assert.Equal("b", File.ReadAllText(Path.Combine(dst, "sub", "b.txt")));
 		}

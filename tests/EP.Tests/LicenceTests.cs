@@ -82,6 +82,10 @@ namespace EP.Tests
 		[InlineData(null, 0, 0)]
 		[InlineData("4", 1, 0)]
 		[InlineData("9", 0, 1)]
+		// codes at or above their use: the licence library refuses them
+		[InlineData("3", 0, 0)]
+		[InlineData("8", 0, 1)]
+		[InlineData("18", 0, 0)]
 		public void FileLicenceCodeBelowItsUseKeepsAdverts(string code, int useDb, int kiosk)
 		{
 			string file = home("UPDATE config SET usedb=" + useDb);

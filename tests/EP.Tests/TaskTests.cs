@@ -64,7 +64,7 @@ namespace EP.Tests
 		{
 			return ((Control)page.FindComponentByID(id)).Text;
 		}
-		static void Click(Control c)
+		internal static void Click(Control c)
 		{
 			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 7, 9, 0) });
 			typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 7, 9, 0) });
@@ -72,11 +72,11 @@ namespace EP.Tests
 		}
 
 		[Fact]
-		public void StartTaskOpensPageAndButtonRunsIfOrElseBranch()
+		public void StartTaskSetsApplicationPropertyAndButtonRunsIfOrElseBranch()
 		{
-			string file = TestApp.NewApp(Join(pages,
-				new[] { "INSERT INTO tasks VALUES (1, 'start', 0)", "INSERT INTO actions VALUES (10, 1, 0, 0, 'show2', 2, 0, 2, 0)",
-					"INSERT INTO handlers VALUES (0, 0, 0, 0, 1)",
+			// the start task sets the background colour (application property 10)
+			string file = TestApp.NewApp(Join(pages, SetProp(10, 1, 0, 0, 0, 0, 10, 0, "#FF0000"),
+				new[] { "INSERT INTO tasks VALUES (1, 'start', 0)", "INSERT INTO handlers VALUES (0, 0, 0, 0, 1)",
 					// task 2: if B2's text <> 'first' then B2.text = B1.text else B1.text = 'else'
 					"INSERT INTO conditions VALUES (1, 1, 2, 6, '<>', 'first')", "INSERT INTO tasks VALUES (2, 'click', 1)",
 					"INSERT INTO handlers VALUES (1, 1, 0, 0, 2)" },
@@ -84,9 +84,7 @@ namespace EP.Tests
 			TestApp.Run(() =>
 			{
 				Assert.True(TestApp.Start(file));
-				TestApp.Pump(300);
-				EPForm second = TestApp.Main.objPageRing.FindPageByID(2);
-				Assert.True(second != null && second.Visible);
+				Assert.Equal(System.Drawing.Color.Red, TestApp.Main.BackColor);
 				EPForm home = TestApp.Main.objPageRing.FindPageByID(1);
 				Control b1 = (Control)home.FindComponentByID(1), b2 = (Control)home.FindComponentByID(2);
 				Click(b1);
@@ -208,23 +206,27 @@ namespace EP.Tests
 		[Fact]
 		public void TraceAndActionLogRecordTheRun()
 		{
-			// the start event and button 1 set B2's text; the trace shows the click's task
+			// button 1 sets B2's text; the start task's condition is false, so its two ELSE
+			// actions set the background colour
 			string file = TestApp.NewApp(ClickTask(new[] { "INSERT INTO props VALUES (0, 0, 0, 'demo')", "INSERT INTO props VALUES (0, 0, 5, 'True')",
-				"INSERT INTO props VALUES (0, 0, 18, 'True')", "INSERT INTO handlers VALUES (0, 0, 0, 0, 1)" },
-				SetProp(10, 1, 0, 0, 1, 2, 6, 0, "logged")));
+				"INSERT INTO props VALUES (0, 0, 18, 'True')", "INSERT INTO tasks VALUES (2, 'start', 1)", "INSERT INTO handlers VALUES (0, 0, 0, 0, 2)",
+				"INSERT INTO conditions VALUES (1, 0, 0, 0, '=', 'other')" },
+				SetProp(10, 1, 0, 0, 1, 2, 6, 0, "logged"), SetProp(20, 2, 0, 0, 0, 0, 10, 0, "#FF0000"),
+				SetProp(21, 2, 1, 0, 0, 0, 10, 0, "#00FF00"), SetProp(22, 2, 1, 1, 0, 0, 10, 0, "#0000FF")));
 			TestApp.Run(() =>
 			{
 				Assert.True(TestApp.Start(file));
 				Click((Control)Home.FindComponentByID(1));
 			});
 			string trace = File.ReadAllText(Path.Combine(Path.GetDirectoryName(file), "demo_trace.txt"));
-			Assert.Contains("Task begin: click fired by: B1 - Click", trace);
+			int start = trace.IndexOf("Task begin: start"), click = trace.IndexOf("Task begin: click fired by: B1 - Click");
+			Assert.True(start >= 0 && start < trace.IndexOf("Action 2: set22") && trace.IndexOf("Action 2: set22") < click, trace);
 			Assert.Contains("Action 1: set10", trace);
 			Assert.Contains("Task end: click", trace);
-			// the action log's template is found beside EP.exe only
-			string sql = "SELECT performer FROM actlog WHERE action='set10'";
-			Assert.False(TestApp.RunExe(file, 30000, () => TestApp.Holds(file + "_actLog.mdb", sql, "B2")));
-			Assert.Equal("B2", TestApp.Scalar(file + "_actLog.mdb", sql));
+			// the action log's template is found beside EP.exe only; each ELSE action is logged by its own name
+			string sql = "SELECT group_concat(action) FROM actlog WHERE action LIKE 'set2%'";
+			Assert.False(TestApp.RunExe(file, 30000, () => TestApp.Holds(file + "_actLog.mdb", sql, "set21,set22")));
+			Assert.Equal("set21,set22", TestApp.Scalar(file + "_actLog.mdb", sql));
 		}
 	
 		[Theory]

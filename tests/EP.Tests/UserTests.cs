@@ -43,10 +43,10 @@ namespace EP.Tests
 			frmMain.objApp.DO(act, null, null);
 			TestApp.Pump(200);
 		}
-		private static bool pageShown()
+		private static bool pageShown(int id)
 		{
 			foreach (Form f in Application.OpenForms)
-				if (f is EPForm && ((Iepid)f).ID == 1 && f.Visible && !f.IsDisposed)
+				if (f is EPForm && ((Iepid)f).ID == id && f.Visible && !f.IsDisposed)
 					return true;
 			return false;
 		}
@@ -57,15 +57,21 @@ namespace EP.Tests
 		[InlineData(null, false)]
 		public void ViewerPageAsksLogOnAndShowsOnlyWithViewerRight(string name, bool shown)
 		{
-			string file = app(2, 2);
+			// button 1 on the home page shows page 2, which needs the Viewer right
+			string file = app(0, 2);
+			TestApp.Sql(file, "INSERT INTO pages VALUES (2, 1, 'Second', 60, 70, 200, 100, 2)",
+				"INSERT INTO performers VALUES (1, 1, 0, 'EPButton', 'B1')", "INSERT INTO tasks VALUES (1, 'show', 0)",
+				"INSERT INTO actions VALUES (10, 1, 0, 0, 'show2', 2, 0, 2, 0)", "INSERT INTO handlers VALUES (1, 1, 0, 0, 1)");
 			TestApp.Run(() =>
 			{
 				logOnWith(name, "pw");
 				Assert.True(TestApp.Start(file));
+				TaskTests.Click((Control)TestApp.Main.objPageRing.FindPageByID(1).FindComponentByID(1));
 				TestApp.Pump(600);
-				Assert.Contains("This page needs a log-on.", TestApp.Seen);
-				Assert.Equal(shown, pageShown());
+				Assert.Equal(new[] { "This page needs a log-on.", "Log on" }, TestApp.Seen);
+				Assert.Equal(shown, pageShown(2));
 			});
+			Assert.False(System.IO.File.Exists(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "easyPlay.log")));
 		}
 
 		[Fact]
@@ -138,7 +144,7 @@ namespace EP.Tests
 				logOnWith();
 				Assert.True(TestApp.Start(file));
 				TestApp.Pump(400);
-				Assert.True(pageShown());
+				Assert.True(pageShown(1));
 				Assert.Empty(TestApp.Seen);
 				Assert.True(TestApp.Main.hasPermissions(1, 1, enumPermission.Admin));
 				Assert.True(TestApp.Main.HasAdminPermission(0, false, null));
