@@ -1,5 +1,5 @@
-using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
@@ -10,14 +10,8 @@ namespace EP
 	{
 		public dlgAskApplyDelta()
 		{
-			Text = "Update received";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
+			clsAppGlobals.SetDialogStyle(this, "Update received", 360, 110);
 			TopMost = true;
-			ClientSize = new Size(360, 110);
 			Label lbl = new Label();
 			lbl.Text = "An update of this application has been received. Apply it now? The program restarts.";
 			lbl.SetBounds(12, 12, 336, 48);

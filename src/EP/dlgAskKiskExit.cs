@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
 
@@ -17,14 +16,8 @@ namespace EP
 		private Button btnCancel = new Button();
 		public dlgAskKiskExit()
 		{
-			Text = "Exit kiosk application";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
+			clsAppGlobals.SetDialogStyle(this, "Exit kiosk application", 280, 100);
 			TopMost = true;
-			ClientSize = new Size(280, 100);
 			lblCode.Text = "Enter the exit code:";
 			lblCode.SetBounds(12, 12, 256, 20);
 			txtCode.PasswordChar = '*';

@@ -40,13 +40,7 @@ namespace EP
 		}
 		public dlgConnect()
 		{
-			Text = text(0);
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
-			StartPosition = FormStartPosition.CenterScreen;
-			ClientSize = new System.Drawing.Size(520, 230);
+			clsAppGlobals.SetDialogStyle(this, text(0), 520, 230);
 			lstConnections.SetBounds(10, 10, 160, 180);
 			lstConnections.SelectedIndexChanged += (s, e) =>
 			{

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
 using WindowsUtility;
@@ -15,13 +14,7 @@ namespace EP
 
 		public dlgCreateLic()
 		{
-			Text = "Register: step 1";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(300, 100);
+			clsAppGlobals.SetDialogStyle(this, "Register: step 1", 300, 100);
 			Label lbl = new Label();
 			lbl.Text = "Edition to register";
 			lbl.SetBounds(10, 14, 110, 20);

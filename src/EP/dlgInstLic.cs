@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
 using WindowsUtility;
@@ -14,13 +13,7 @@ namespace EP
 
 		public dlgInstLic()
 		{
-			Text = "Register: step 2";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(360, 200);
+			clsAppGlobals.SetDialogStyle(this, "Register: step 2", 360, 200);
 			Label lbl = new Label();
 			lbl.Text = "The licence reply";
 			lbl.SetBounds(10, 8, 340, 20);

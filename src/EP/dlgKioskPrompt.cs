@@ -1,5 +1,5 @@
-using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
@@ -13,13 +13,7 @@ namespace EP
 		private Button btnNo = new Button();
 		public dlgKioskPrompt()
 		{
-			Text = "Kiosk application";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(320, 96);
+			clsAppGlobals.SetDialogStyle(this, "Kiosk application", 320, 96);
 			lblPrompt.Text = "This is a kiosk application: it takes over the screen and asks for the exit code before it ends. Run it now?";
 			lblPrompt.SetBounds(12, 12, 296, 44);
 			btnYes.Text = "Yes";

@@ -1,5 +1,5 @@
-using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
@@ -12,13 +12,7 @@ namespace EP
 
 		public dlgLic3()
 		{
-			Text = "Licence records";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(360, 220);
+			clsAppGlobals.SetDialogStyle(this, "Licence records", 360, 220);
 			Label lbl = new Label();
 			lbl.Text = "These licence records could not be confirmed:";
 			lbl.SetBounds(10, 8, 340, 20);

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
 
@@ -17,13 +16,7 @@ namespace EP
 		public dlgLogin(clsPrjDB prj, string prompt)
 		{
 			objPrj = prj;
-			Text = "Log on";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(300, 140);
+			clsAppGlobals.SetDialogStyle(this, "Log on", 300, 140);
 			Label lblPrompt = new Label();
 			lblPrompt.Text = prompt;
 			lblPrompt.SetBounds(10, 8, 280, 30);

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
 
@@ -19,13 +18,7 @@ namespace EP
 
 		public dlgRunMonitor()
 		{
-			Text = "Runtime settings";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(400, 270);
+			clsAppGlobals.SetDialogStyle(this, "Runtime settings", 400, 270);
 
 			GroupBox grpMonitor = new GroupBox();
 			grpMonitor.Text = "Screen upload and monitoring";

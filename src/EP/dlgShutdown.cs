@@ -1,6 +1,6 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
@@ -12,14 +12,8 @@ namespace EP
 	{
 		public dlgShutdown()
 		{
-			Text = "Update failed";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
+			clsAppGlobals.SetDialogStyle(this, "Update failed", 360, 110);
 			TopMost = true;
-			ClientSize = new Size(360, 110);
 			Label lbl = new Label();
 			lbl.Text = "The update of this application failed. The program must close now.";
 			lbl.SetBounds(12, 12, 336, 48);

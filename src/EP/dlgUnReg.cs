@@ -1,5 +1,5 @@
-using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
@@ -10,13 +10,7 @@ namespace EP
 	{
 		public dlgUnReg()
 		{
-			Text = "Unregister";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(300, 90);
+			clsAppGlobals.SetDialogStyle(this, "Unregister", 300, 90);
 			Label lbl = new Label();
 			lbl.Text = "This copy of EP is registered.";
 			lbl.SetBounds(10, 10, 280, 40);

@@ -1,5 +1,5 @@
-using System.Drawing;
 using System.Windows.Forms;
+using EPControl;
 
 namespace EP
 {
@@ -14,13 +14,7 @@ namespace EP
 
 		public dlgUnregLics()
 		{
-			Text = "Registered licences";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(360, 220);
+			clsAppGlobals.SetDialogStyle(this, "Registered licences", 360, 220);
 			lst = new ListBox();
 			lst.SetBounds(10, 10, 340, 165);
 			Button btOK = new Button();

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using EPControl;
 
@@ -16,13 +15,7 @@ namespace EP
 
 		public frmChangePass()
 		{
-			Text = "Change password";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MinimizeBox = false;
-			MaximizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new Size(300, 130);
+			clsAppGlobals.SetDialogStyle(this, "Change password", 300, 130);
 			txtOld = addField("Old password", 10);
 			txtNew = addField("New password", 38);
 			txtNew2 = addField("Confirm", 66);

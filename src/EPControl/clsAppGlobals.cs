@@ -165,6 +165,20 @@ namespace EPControl
 			return MessageBox.Show(owner, text, caption, buttons, icon);
 		}
 		/// <summary>
+		/// The look of EP's dialogs: a fixed frame with the text given, centred on the screen (the
+		/// main window may be hidden), without minimize and maximize boxes, not in the task bar.
+		/// </summary>
+		public static void SetDialogStyle(Form dlg, string text, int width, int height)
+		{
+			dlg.Text = text;
+			dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
+			dlg.StartPosition = FormStartPosition.CenterScreen;
+			dlg.MinimizeBox = false;
+			dlg.MaximizeBox = false;
+			dlg.ShowInTaskbar = false;
+			dlg.ClientSize = new System.Drawing.Size(width, height);
+		}
+		/// <summary>
 		/// Shows the dialog modally and keeps it for CloseAllDialog while it is open.
 		/// </summary>
 		public static DialogResult ShowModule(Form dlg, Form owner)
