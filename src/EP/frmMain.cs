@@ -60,6 +60,7 @@ namespace EP
         private static System.Threading.Timer tmHealthMonitor = null;
         private static System.Threading.Timer tmCrashMonitor = null;
         protected static string[] sDirsToDelete = null;
+        private static readonly object objDelDirsLock = new object();
         protected static System.Threading.Timer tmDelDir = null;
         private System.Windows.Forms.Timer tmAds;
 
@@ -487,7 +488,8 @@ namespace EP
                 // every pass so a restarted task does not indent further each time.
                 int nLevel = nCallLevel;
                 IPerformer oSubscriber;
-                bool bSubscriber = false;
+                // Only a debugger registered when the task begins is told of its end.
+                bool bSubscriber = (OnDebugTaskFinish != null);
                 bool bRestartTask;
                 // Runs again when the last action calls this same task, so a self-looping task
                 // repeats here instead of recursing and growing the stack.
@@ -1727,6 +1729,7 @@ namespace EP
 			else
 			{
 				removeHealthMonitorTimer();
+				removeCrashMonitorTimer();
 				if(hMonitor!=0)
 				{
 					WinUtil.PostMessage(new IntPtr(hMonitor), WM_CLOSE, 0, 0);
@@ -1856,6 +1859,7 @@ namespace EP
 				setDesignHotKeys();
 				removeRuntimeHotkeys();
                 removeHealthMonitorTimer();
+                removeCrashMonitorTimer();
 				if(objApp.AppType==enumAppTypes.Kiosk)
 				{
 					WinUtil.Exitkiosk();
@@ -3790,6 +3794,7 @@ namespace EP
 			removeDesignHotKeys();
 			
             removeHealthMonitorTimer();
+            removeCrashMonitorTimer();
             clsAppGlobals.NotifyAppClosing();
 			
 			if(!clsAppGlobals.RunMode)
@@ -4086,7 +4091,7 @@ namespace EP
 		}
         public ContextMenu createMainMenu(ContextMenu menu)
         {
-            return null;
+            return (menu == null) ? new ContextMenu() : menu;
         }
 
 		public void PrepareDBDesign()
@@ -5083,23 +5088,23 @@ namespace EP
         }
         /// <summary>
         /// Adds the folder and starts a one-shot delete 1 s later. The array is replaced on each
-        /// add, so the lock only guards against a delete running at the same moment.
+        /// add, and one lock object guards it against a delete running at the same moment.
         /// </summary>
         public static void ScheduleDelDirs(string sDir)
         {
             int n;
-            if (sDirsToDelete == null)
+            lock (objDelDirsLock)
             {
-                sDirsToDelete = new string[1];
-                n = 0;
-                sDirsToDelete[n] = sDir;
-            }
-            else
-            {
-                string[] ss;
-                int nn;
-                lock (sDirsToDelete)
+                if (sDirsToDelete == null)
                 {
+                    sDirsToDelete = new string[1];
+                    n = 0;
+                    sDirsToDelete[n] = sDir;
+                }
+                else
+                {
+                    string[] ss;
+                    int nn;
                     n = sDirsToDelete.Length;
                     ss = new string[n + 1];
                     for (nn = 0; nn < n; nn++)
@@ -5117,7 +5122,7 @@ namespace EP
             if (sDirsToDelete != null)
             {
                 int i;
-                lock (sDirsToDelete)
+                lock (objDelDirsLock)
                 {
                     bool b = true;
                     try
@@ -5416,10 +5421,13 @@ namespace EP
                 IntPtr hwnd = WinUtil.FindWindow(null, "Task Manager");
                 if (hwnd != IntPtr.Zero)
                 {
-                    while (hwnd != IntPtr.Zero)
+                    // A window that ignores the close is tried again on the next tick.
+                    IntPtr hwndClosed = IntPtr.Zero;
+                    while (hwnd != IntPtr.Zero && hwnd != hwndClosed)
                     {
                         WinUtil.SendMessage(hwnd, WM_CLOSE, 0, 0);
                         Application.DoEvents();
+                        hwndClosed = hwnd;
                         hwnd = WinUtil.FindWindow(null, "Task Manager");
                     }
                 }

@@ -894,15 +894,19 @@ namespace WindowsUtility
 			rcAppName.SetValue("", DocName);
 
 			Microsoft.Win32.RegistryKey rcShell = rcAppName.CreateSubKey("shell");
-			objSubKey = rcShell.CreateSubKey("open");
-			objSubKey = objSubKey.CreateSubKey("Command");
+			objSubKey = rcShell.CreateSubKey("open\\Command");
 			objSubKey.SetValue("", ss);
-			objSubKey = rcShell.CreateSubKey("edit");
-			objSubKey = objSubKey.CreateSubKey("Command");
+			objSubKey.Close();
+			objSubKey = rcShell.CreateSubKey("edit\\Command");
 			objSubKey.SetValue("", ss);
+			objSubKey.Close();
 			// create the 'New file' entry
 			objSubKey = rcExt.CreateSubKey("Shellnew");
 			objSubKey.SetValue("Filename", sp2);
+			objSubKey.Close();
+			rcShell.Close();
+			rcAppName.Close();
+			rcExt.Close();
 			bret = true;
 			return bret;
 		}

@@ -143,6 +143,12 @@ namespace EP.Tests
 				TestApp.Main.StartScreenUpload();
 				Assert.Null(timer("tmHealthMonitor"));
 				Assert.Equal(0, sup().hWnd);
+				// the heartbeat stops when the application closes
+				settings(file, false, true, 4242);
+				TestApp.Main.StartScreenUpload();
+				Assert.NotNull(timer("tmCrashMonitor"));
+				TestApp.Main.Close();
+				Assert.Null(timer("tmCrashMonitor"));
 			});
 		}
 		[Fact]

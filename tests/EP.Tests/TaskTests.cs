@@ -87,8 +87,12 @@ namespace EP.Tests
 				Assert.Equal(System.Drawing.Color.Red, TestApp.Main.BackColor);
 				EPForm home = TestApp.Main.objPageRing.FindPageByID(1);
 				Control b1 = (Control)home.FindComponentByID(1), b2 = (Control)home.FindComponentByID(2);
+				// a debugger registered for the tasks' end
+				var finished = new System.Collections.Generic.List<string>();
+				TestApp.Main.OnDebugTaskFinish = t => { finished.Add(((clsTask)t).sTaskName); return true; };
 				Click(b1);
 				Assert.Equal("first", b2.Text);
+				Assert.Equal(new[] { "click" }, finished);
 				Click(b1);
 				Assert.Equal("else", b1.Text);
 			});
