@@ -804,10 +804,10 @@ namespace EP
                                                 // Same retargeting for the performer itself: inside
                                                 // a group, act on the copy that belongs to the
                                                 // sender's item, not on the template control.
-                                                IEPUIDesigner true1 = Act.GroupOwner;
-                                                if (true1 != null)
+                                                IEPUIDesigner actGroupOwner = Act.GroupOwner;
+                                                if (actGroupOwner != null)
                                                 {
-                                                    if (true1.GroupID > 0)
+                                                    if (actGroupOwner.GroupID > 0)
                                                     {
                                                         oSubscriber = sender as IPerformer;
                                                         if (oSubscriber != null)
@@ -815,13 +815,13 @@ namespace EP
                                                             IEPUIDesigner subscriber = oSubscriber.GroupOwner;
                                                             if (subscriber != null)
                                                             {
-                                                                if (true1.GroupID == subscriber.GroupID)
+                                                                if (actGroupOwner.GroupID == subscriber.GroupID)
                                                                 {
-                                                                    IPerformer i11 = true1 as IPerformer;
-                                                                    IPerformer i12 = subscriber as IPerformer;
-                                                                    if (i11 != null && i12 != null)
+                                                                    IPerformer pActGroup = actGroupOwner as IPerformer;
+                                                                    IPerformer pSubscriberGroup = subscriber as IPerformer;
+                                                                    if (pActGroup != null && pSubscriberGroup != null)
                                                                     {
-                                                                        if ((((Iepid)i11).ID != ((Iepid)i12).ID))
+                                                                        if ((((Iepid)pActGroup).ID != ((Iepid)pSubscriberGroup).ID))
                                                                         {
                                                                             oSubscriber = FindControlInGroup(subscriber, ((Iepid)Act).ID);
                                                                             if (oSubscriber != null)
@@ -2375,7 +2375,7 @@ namespace EP
 			}
 			return bOk;
 		}
-		private bool getFromURM(out string sFile, out bool bContinue, out bool bMRUok)
+		private bool getFromMRU(out string sFile, out bool bContinue, out bool bMRUok)
 		{
             bool bOk = false;
             bContinue = true;
@@ -2413,7 +2413,7 @@ namespace EP
 			}
 			if(!bOk)
 			{
-				bOk=getFromURM(out sFileN, out bContinue, out bMRU_OK);
+				bOk=getFromMRU(out sFileN, out bContinue, out bMRU_OK);
 				if(bOk)
 					bFirstTryMethod=0;
 			}
@@ -2504,7 +2504,7 @@ namespace EP
 					case 0:
 						if(bMRU_OK)
 						{
-							bOk=getFromURM(out sFileN, out bContinue, out bMRU_OK);
+							bOk=getFromMRU(out sFileN, out bContinue, out bMRU_OK);
 							if(!bOk)
 							{
 								if(bContinue)
@@ -3710,7 +3710,7 @@ namespace EP
 		{
 			string sFile;
 			bool bContinue, bMRU_OK;
-            bool bOk = getFromURM(out sFile, out bContinue, out bMRU_OK);
+            bool bOk = getFromMRU(out sFile, out bContinue, out bMRU_OK);
 			if(!bOk)
 			{
 				if(bContinue)
@@ -4409,8 +4409,8 @@ namespace EP
 				{
 					if(objApp.AppType==enumAppTypes.Kiosk)
 					{
-                        dlgAskKiskExit a=new dlgAskKiskExit();
-                        if (clsAppGlobals.ShowModule(a, null) != DialogResult.OK)
+                        dlgAskKiskExit dlg=new dlgAskKiskExit();
+                        if (clsAppGlobals.ShowModule(dlg, null) != DialogResult.OK)
 						{
 							e.Cancel=true;
 							return;
