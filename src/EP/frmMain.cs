@@ -821,7 +821,7 @@ namespace EP
                                                                     IPerformer pSubscriberGroup = subscriber as IPerformer;
                                                                     if (pActGroup != null && pSubscriberGroup != null)
                                                                     {
-                                                                        if ((((Iepid)pActGroup).ID != ((Iepid)pSubscriberGroup).ID))
+                                                                        if (((Iepid)pActGroup).ID != ((Iepid)pSubscriberGroup).ID)
                                                                         {
                                                                             oSubscriber = FindControlInGroup(subscriber, ((Iepid)Act).ID);
                                                                             if (oSubscriber != null)
@@ -1879,7 +1879,7 @@ namespace EP
 					objApp.CloseTrace();
 					//created by actions
 					LoadTypes();
-					objPrj.LoadMainAppObject((enumAppTypes)objApp.AppType, true);
+					objPrj.LoadMainAppObject(objApp.AppType, true);
 				}
 			}
 
@@ -4176,7 +4176,7 @@ namespace EP
                     {
                         Type t = ts[i].GetInterface("IUIText");
                         Type tr = ts[i].GetInterface("IUIResource");
-                        if ((object)t != null || (object)tr != null)
+                        if (t != null || tr != null)
                         {
                             if (!ts[i].Equals(typeof(clsUIMessages)))
                             {
@@ -4334,8 +4334,8 @@ namespace EP
 						{
 							bActivated = false;
 							removeDesignHotKeys();
-							if (!(!bF2success ||
-								(clsAppGlobals.RunMode && objApp.AppType == enumAppTypes.Kiosk)))
+							if (bF2success &&
+								!(clsAppGlobals.RunMode && objApp.AppType == enumAppTypes.Kiosk))
 							{
 								bF2success = false;
 								NativeWIN32.UnregisterHotKey(Handle, nHotkeyF2);
@@ -5254,7 +5254,7 @@ namespace EP
                 iRet = WinUtil.ShellExecute(Handle, "open",
                     szCMD, cmd,
                     System.IO.Path.GetDirectoryName(sPrjFile),
-                    5);
+                    WinUtil.SW_SHOW);
                 if (iRet <= 32)
                 {
                     string errMsg = "Error restarting...\r\n";

@@ -251,7 +251,7 @@ namespace WindowsUtility
 
 		public const int WM_CLOSE = 0x10;
 
-		private const int SW_SHOW = 5;
+		public const int SW_SHOW = 5;
 		private const int WM_KEYDOWN = 0x100;
 		private const int VK_CONTROL = 17;
 
@@ -290,8 +290,7 @@ namespace WindowsUtility
 
 			try
 			{
-				DateTime d = Convert.ToDateTime(v);
-				return d;
+				return Convert.ToDateTime(v);
 			}
 			catch(Exception)
 			{
@@ -328,8 +327,7 @@ namespace WindowsUtility
 			{
 				try
 				{
-					bool b = Convert.ToBoolean(v);
-					return b;
+					return Convert.ToBoolean(v);
 				}
 				catch(Exception)
 				{
@@ -667,7 +665,7 @@ namespace WindowsUtility
 					catch{}
 					// On any setup error, the user sees only this general notice; the detailed
 					// codes go to the log.
-					WindowsUtility.WinUtil.MessageBox(0, "Setup kiosk the first time. You may need to restart this kiosk application.", "Enter kiosk",0 );
+					MessageBox(0, "Setup kiosk the first time. You may need to restart this kiosk application.", "Enter kiosk",0 );
 				}
 			}
 		}
@@ -703,7 +701,7 @@ namespace WindowsUtility
 					sErr += ert.ToString();
 				}
 				WriteLog(sErr);
-				WindowsUtility.WinUtil.MessageBox(0, sErr, "Exit kiosk", 0 );
+				MessageBox(0, sErr, "Exit kiosk", 0 );
 			}
 
 		}
@@ -864,8 +862,6 @@ namespace WindowsUtility
 		/// </summary>
 		public static bool FileAssociate(string FileExt, string DocName, string AppPath, string AppName)
 		{
-			bool bret = false;
-		
 			// The command line quotes both the program and %1 so that paths containing spaces are
 			// passed whole.
 			string ss = "\"" + AppPath + "\" \"%1\"";
@@ -907,8 +903,7 @@ namespace WindowsUtility
 			rcShell.Close();
 			rcAppName.Close();
 			rcExt.Close();
-			bret = true;
-			return bret;
+			return true;
 		}
 		public static uint GetVolumeSerial(string strDriveLetter)
 		{
@@ -931,13 +926,12 @@ namespace WindowsUtility
 		/// </summary>
 		public static int spawn(IntPtr hWnd, string sFile, string sParams, string sDir)
 		{
-			int hr = ShellExecute(hWnd,
+			return ShellExecute(hWnd,
 				"open",
-				@sFile,
-				@sParams,
-				@sDir,
+				sFile,
+				sParams,
+				sDir,
 				SW_SHOW);
-			return hr;
 		}
 
 		public static bool LowerThanWinNT()
