@@ -9,7 +9,7 @@ using Xunit;
 namespace EP.Tests
 {
 	/// <summary>
-	/// Pages, performers and the tasks their events run (jobs 2, 3 and 4).
+	/// Pages, performers and the tasks their events run.
 	/// </summary>
 	public class TaskTests
 	{
